@@ -1,0 +1,103 @@
+namespace DataAccess
+{
+    using System.ServiceModel;
+    using PrileTor.ICRUDS;
+    using System.ServiceModel.Channels;
+    using System.ServiceModel.Description;
+    using System.Net.Security;
+    using System.Configuration;
+
+    /// <summary>
+    /// ChannelsAndBindings class.
+    /// </summary>
+    public class ChannelsAndBindings<T> where T : class
+    {
+        private static NetTcpBinding m_TcpBinding = null;
+
+        /// <summary>
+        /// Gets the service address.
+        /// </summary>
+        public static string GetServiceAddress(string serviceUri)
+        {
+            return string.Format("net.tcp://{0}:{1}/{2}", ConfigurationManager.AppSettings["ExportIPAddress"],
+                ConfigurationManager.AppSettings["ExportTCPPort"], serviceUri);
+        }
+
+        /// <summary>
+        /// Gets the TCP binding.
+        /// </summary>
+        public static NetTcpBinding GetTCPBinding()
+        {
+            if (m_TcpBinding == null)
+            {
+                if(bool.Parse(ConfigurationManager.AppSettings["EnableSecurity"]))
+                {
+                    m_TcpBinding = new NetTcpBinding(SecurityMode.Transport, false);
+                    m_TcpBinding.Security.Transport.ClientCredentialType =
+                        TcpClientCredentialType.Windows;
+                    m_TcpBinding.Security.Transport.ProtectionLevel =
+                        ProtectionLevel.EncryptAndSign;
+
+                }
+                else
+                {
+                    m_TcpBinding = new NetTcpBinding(SecurityMode.None, false);
+                }
+
+                m_TcpBinding.MaxReceivedMessageSize = 2147483647;
+                m_TcpBinding.TransferMode = TransferMode.Streamed;
+            }
+            return m_TcpBinding;
+        }
+
+        /// <summary>
+        /// Gets the TCP channel asynchronous factory.
+        /// </summary>
+        public static ChannelFactory<IWCFServiceAsync<T>> GetTCPChannelAsyncFactory(string address)
+        {
+            var ad = new EndpointAddress(address);
+            var cf = new ChannelFactory<IWCFServiceAsync<T>>(GetTCPBinding(),
+                ad);
+
+
+            foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
+            {
+                var dataContractBehavior =
+                    op.Behaviors.Find<DataContractSerializerOperationBehavior>()
+                    as DataContractSerializerOperationBehavior;
+
+                if (dataContractBehavior != null)
+                {
+                    dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
+                }
+            }
+
+            return cf;
+        }
+
+        /// <summary>
+        /// Gets the TCP channel factory.
+        /// </summary>
+        public static ChannelFactory<IWCFService<T>> GetTCPChannelFactory(string address)
+        {
+            var ad = new EndpointAddress(address);
+            var cf = new ChannelFactory<IWCFService<T>>(GetTCPBinding(),
+                ad);
+
+
+            foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
+            {
+                var dataContractBehavior =
+                    op.Behaviors.Find<DataContractSerializerOperationBehavior>()
+                    as DataContractSerializerOperationBehavior;
+
+                if (dataContractBehavior != null)
+                {
+                    dataContractBehavior.MaxItemsInObjectGraph = int.MaxValue;
+                }
+            }
+
+            return cf;
+        }
+    }
+}

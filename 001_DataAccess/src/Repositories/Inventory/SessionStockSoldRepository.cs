@@ -1,0 +1,11 @@
+using PrileTor.CRUDS.Repository;
+using IDataAccess.Models;
+using DataAccess.Repository;
+using PrileTor.ICRUDS;
+using PrileTor.ICRUDS.Extension;
+using System.ServiceModel;
+namespace DataAccess.Repositories.Inventory {
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    public class SessionStockSoldRepository : StockSoldRepository, IWCFSessionService<StockSold> {
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using PrileTor.CRUDS.Repository;//Base class repositories
+using System.ServiceModel;
+using DataAccess.Repository;
+using PrileTor.ICRUDS;
+using IDataAccess.Models.AdapterType;
+using PrileTor.ICRUDS.Extension;
+namespace DataAccess.Repositories.Inventory {
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    public class SessionStockTransactionAdapterRepository : StockTransactionAdapterRepository, IWCFSessionService<StockTransaction> {
+
+	#region Override Methods
+		private EntityRepository<IDataAccess.Models.StockTransaction> m_EntityRepository = null;
+		protected override EntityRepository<IDataAccess.Models.StockTransaction> GetRepository() {
+			if (m_EntityRepository == null) {
+				m_EntityRepository = new StockTransactionRepository();
+				if (System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"] != null) {
+				   ((StockTransactionRepository)m_EntityRepository).SetAuthenticationStatus(false);
+				}
+			}
+			return m_EntityRepository;
+		}
+
+		public override object MethodSearchObject(SearchInput inputObject, string target) {
+			String detectSessionId = OperationContext.Current.SessionId;
+			if (target.Equals("Authenticate", StringComparison.OrdinalIgnoreCase)) {
+				return AuthenticateRepository(inputObject);
+			}
+			return base.MethodSearchObject(inputObject, target);
+		}
+
+		public int AuthenticateRepository(SearchInput searchInput) {
+			
+				if (!bool.Parse(System.Configuration.ConfigurationManager.AppSettings["EnableSecurity"])) {
+						if (System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"] != null) {
+						
+						if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString)) {
+							IDataAccess.Models.AuthorizedClient base_client = null;
+							
+										  if (!string.IsNullOrEmpty(searchInput.key)) {
+											  base_client = new POSEntities().AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+										  }
+									   
+							if (base_client != null) {
+								if (base_client.Override ?? false) {
+								  POSEntities pos_entity = new POSEntities();
+								  pos_entity.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, base_client.Password);
+								  m_EntityRepository = new StockTransactionRepository(pos_entity, "read:StockPurchaseds,StockPayments", false);
+								  ((StockTransactionRepository)m_EntityRepository).SetAuthenticationStatus(true);
+								  
+								 return 1;
+								}
+							}
+						}
+						
+			}
+			}
+			return 0;
+		}
+	#endregion
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Configuration;using System.ServiceModel;
+using System.Data.Entity;
+
+using PrileTor.ICRUDS;
+using PrileTor.CRUDS;
+using PrileTor.ICRUDS.Extension;
+using PrileTor.CRUDS.Repository;
+using DataAccess.Repository;
+
+using IDataAccess.Models;using IDataAccess.Models.AdapterType;
+
+namespace DataAccess.Repositories.List
+{
+    /// <summary>
+    /// Session Repository Implementation for WCF web-services as Attributes Aware
+    /// </summary>
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    public class SessionPlaceAdapterRepository : PlaceAdapterRepository, IWCFSessionService<IDataAccess.Models.AdapterType.Place>
+    {
+        /// <summary>
+        /// Instance object of EntityRepository
+        /// </summary>
+        private EntityRepository<IDataAccess.Models.Place> m_EntityRepository = null;
+        
+        /// <summary>
+        /// Gets the object of EntityRepository - Overloaded to Facilitate Authentication
+        /// </summary>
+        protected override EntityRepository<IDataAccess.Models.Place> GetRepository()
+        {
+            if (m_EntityRepository == null)
+            {
+                m_EntityRepository = new DataAccess.Repositories.List.PlaceRepository();
+                
+                if(ConfigurationManager.ConnectionStrings["DataSecurity"] != null)
+                    ((PlaceRepository)m_EntityRepository).SetAuthenticationStatus(false);
+            }
+            return m_EntityRepository;
+        }
+
+        /// <summary>
+        /// List the Records based on the given search criteria
+        /// </summary>        
+        public override List<IDataAccess.Models.AdapterType.Place> List(SearchInput searchInput)
+        {
+            return base.List(searchInput);
+        }
+         
+        public override object MethodSearchObject(SearchInput inputObject, string target)
+        {
+            if (target.Equals("Authenticate",
+                                System.StringComparison.OrdinalIgnoreCase))
+            {
+                return AuthenticateRepository(inputObject);
+            }
+            else return base.MethodSearchObject(inputObject, target);
+        }
+
+        /// <summary>
+        /// Authenticate Data Repository - Sets Client Connection String with Credentials
+        /// </summary>        
+        public int AuthenticateRepository(SearchInput searchInput)
+        {
+            if (!Boolean.Parse(ConfigurationManager.AppSettings["EnableSecurity"]))
+            {
+                if (ConfigurationManager.ConnectionStrings["DataSecurity"] != null)
+                {
+                    if (!string.IsNullOrEmpty(ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString))
+                    {
+                        AuthorizedClient authClient = null;
+
+                        if (!String.IsNullOrEmpty(searchInput.key))
+                        {
+                            authClient = (new POSEntities()).AuthorizedClients.
+                                                              Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).
+                                                              SingleOrDefault();
+                        }
+
+                        if (authClient != null)
+                            if (authClient.Override ?? false)
+                            {
+                                var entity = new POSEntities();
+                                entity.Database.Connection.ConnectionString = string.Format(ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString,
+                                                                                                searchInput.key, authClient.Password);
+
+                                m_EntityRepository = new DataAccess.Repositories.List.PlaceRepository(entity, "", false);
+                                ((PlaceRepository)m_EntityRepository).SetAuthenticationStatus(true);
+                                return 1;
+                            }
+                    }
+                }
+            }
+            return 0;
+        }
+    }
+}

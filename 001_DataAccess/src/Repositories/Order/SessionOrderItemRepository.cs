@@ -1,0 +1,11 @@
+using IDataAccess.Models;
+using System.ServiceModel;
+using PrileTor.ICRUDS.Extension;
+
+namespace DataAccess.Repositories.Order
+{
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    public class SessionOrderItemRepository : OrderItemRepository, IWCFSessionService<OrderItem>
+    {
+    }
+}

@@ -1,0 +1,110 @@
+namespace DataAccess
+{
+    using System;
+
+    /// <summary>
+    /// Util class.
+    /// </summary>
+    public static class Util
+    {
+        /// <summary>
+        /// Converts to datetime.
+        /// </summary>
+        public static DateTime? ConvertToDateTime(object data)
+        {
+            if (data == DBNull.Value)
+                return null;
+            return Convert.ToDateTime(data);
+        }
+
+        /// <summary>
+        /// Converts to datetime.
+        /// </summary>
+        public static DateTime ConvertToDateTime(object data, DateTime optedValue)
+        {
+            if (data == DBNull.Value)
+                return optedValue;
+            return Convert.ToDateTime(data);
+        }
+
+        /// <summary>
+        /// Converts to int.
+        /// </summary>
+        public static int? ConvertToInt32(object data)
+        {
+            if (data == DBNull.Value)
+                return null;
+            return Convert.ToInt32(data);
+        }
+
+        /// <summary>
+        /// Converts to int.
+        /// </summary>
+        public static int ConvertToInt32(object data, int optedValue)
+        {
+            if (data == DBNull.Value)
+                return optedValue;
+            return Convert.ToInt32(data);
+        }
+
+        /// <summary>
+        /// Converts to long.
+        /// </summary>
+        public static long? ConvertToInt64(object data)
+        {
+            if (data == DBNull.Value)
+                return null;
+            return Convert.ToInt64(data);
+        }
+
+        /// <summary>
+        /// Converts to long.
+        /// </summary>
+        public static long ConvertToInt64(object data, long optedValue)
+        {
+            if (data == DBNull.Value)
+                return optedValue;
+            return Convert.ToInt64(data);
+        }
+
+        /// <summary>
+        /// Converts to decimal.
+        /// </summary>
+        public static decimal? ConvertToDecimal(object data)
+        {
+            if (data == DBNull.Value)
+                return null;
+            return Convert.ToDecimal(data);
+        }
+
+        /// <summary>
+        /// Converts to decimal.
+        /// </summary>
+        public static decimal ConvertToDecimal(object data, decimal optedValue)
+        {
+            if (data == DBNull.Value)
+                return optedValue;
+            return Convert.ToDecimal(data);
+        }
+
+        /// <summary>
+        /// Converts to bool.
+        /// </summary>
+        public static bool? ConvertToBoolean(object data)
+        {
+            if (data == DBNull.Value)
+                return null;
+            return Convert.ToBoolean(data);
+        }
+
+        /// <summary>
+        /// Converts to bool.
+        /// </summary>
+        public static bool ConvertToBoolean(object data, bool optedValue)
+        {
+            if (data == DBNull.Value)
+                return optedValue;
+            return Convert.ToBoolean(data);
+        }
+    }
+}
