@@ -151,7 +151,7 @@ namespace DataAccess.Repositories.Inventory
         {
             IQueryable<AuthorizedClient> query = this.entitySet;
 
-            query = this.QueryListRecords(query, queryObject);
+            query = this.QueryRecords(query, queryObject);
 
             // With a colon after the first character, relatedObjects reads "lists:paths". The
             // paths are included only when "List" is among the lists. For example,
@@ -181,7 +181,7 @@ namespace DataAccess.Repositories.Inventory
                 }
             }
 
-            IOrderedQueryable<AuthorizedClient> orderQuery = this.SortListRecords(query, queryObject);
+            IOrderedQueryable<AuthorizedClient> orderQuery = this.SortRecords(query, queryObject);
             // Paging is one-based and applies only when both size and page are positive. For
             // example, size 20 and page 3 skips 40 rows and takes 20. A missing or zero value
             // returns every row.

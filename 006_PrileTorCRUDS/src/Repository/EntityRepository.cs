@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using PrileTor.ICRUDS;
+
+namespace PrileTor.CRUDS.Repository
+{
+    /// <summary>
+    /// Create, read, update, delete and list of one entity set of an Entity Framework context.
+    /// Child classes give the key handling, filters and sort order.
+    /// </summary>
+    public class EntityRepository<T> where T : class
+    {
+        /// <summary>
+        /// The context the records are read from and saved to.
+        /// </summary>
+        protected DbContext context;
+
+        /// <summary>
+        /// The entity set of <typeparamref name="T"/> in the context.
+        /// </summary>
+        protected DbSet<T> entitySet;
+
+        /// <summary>
+        /// Comma-separated navigation paths included in lists; "lists:paths" names the lists first,
+        /// as in "List:Orders,Users".
+        /// </summary>
+        protected string relatedObjects;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="EntityRepository{T}"/> class.
+        /// </summary>
+        /// <param name="context">The database context sets to fetch data from.</param>
+        /// <param name="relatedObjects">Comma-separated related objects to include.</param>
+        /// <param name="enableLazyLoading">Enable lazy loading (and the proxies it needs)?</param>
+        public EntityRepository(DbContext context, string relatedObjects = "", bool enableLazyLoading = false)
+        {
+            this.context = context;
+            this.relatedObjects = relatedObjects ?? string.Empty;
+            context.Configuration.LazyLoadingEnabled = enableLazyLoading;
+            context.Configuration.ProxyCreationEnabled = enableLazyLoading;
+            entitySet = context.Set<T>();
+        }
+
+        #region Hooks
+
+        /// <summary>
+        /// Gives a new record its key before it is added.
+        /// </summary>
+        protected virtual T GenerateNewKey(T contentObject)
+        {
+            return contentObject;
+        }
+
+        /// <summary>
+        /// Casts a key given as text or object to the key type of the entity.
+        /// </summary>
+        protected virtual object GetTypedKey(object key)
+        {
+            return key;
+        }
+
+        /// <summary>
+        /// Filters the query by the search input.
+        /// </summary>
+        protected virtual IQueryable<T> QueryRecords(IQueryable<T> query, SearchInput searchQuery = null)
+        {
+            return query;
+        }
+
+        /// <summary>
+        /// Sorts the query by the search input; null leaves it unsorted.
+        /// </summary>
+        protected virtual IOrderedQueryable<T> SortRecords(IQueryable<T> query, SearchInput searchQuery = null)
+        {
+            return null;
+        }
+
+        protected virtual T PostCreate(T contentObject) { return contentObject; }
+
+        protected virtual T PostRead(T contentObject) { return contentObject; }
+
+        protected virtual T PostUpdate(T contentObject) { return contentObject; }
+
+        protected virtual T PostDelete(T contentObject) { return contentObject; }
+
+        protected virtual List<T> PostList(List<T> contentsList) { return contentsList; }
+
+        #endregion
+
+        #region CRUD
+
+        /// <summary>
+        /// Adds the record with a new key; null when nothing was saved.
+        /// </summary>
+        public virtual T Create(T contentObject)
+        {
+            contentObject = GenerateNewKey(contentObject);
+            entitySet.Add(contentObject);
+            return context.SaveChanges() > 0 ? PostCreate(contentObject) : null;
+        }
+
+        /// <summary>
+        /// The record with the given key, or null.
+        /// </summary>
+        public virtual T Read(object id)
+        {
+            T contentObject = entitySet.Find(GetTypedKey(id));
+            return contentObject == null ? null : PostRead(contentObject);
+        }
+
+        /// <summary>
+        /// Saves every field of the record; null when nothing was saved.
+        /// </summary>
+        public virtual T Update(T contentObject)
+        {
+            entitySet.Attach(contentObject);
+            context.Entry(contentObject).State = EntityState.Modified;
+            return context.SaveChanges() > 0 ? PostUpdate(contentObject) : null;
+        }
+
+        /// <summary>
+        /// Removes the record; null when nothing was removed.
+        /// </summary>
+        public virtual T Delete(T contentObject)
+        {
+            if (context.Entry(contentObject).State == EntityState.Detached)
+            {
+                entitySet.Attach(contentObject);
+            }
+            entitySet.Remove(contentObject);
+            return context.SaveChanges() > 0 ? PostDelete(contentObject) : null;
+        }
+
+        /// <summary>
+        /// The records that match the search input, sorted, with their related objects, one page
+        /// when size and page are both positive (page one-based).
+        /// </summary>
+        public virtual List<T> List(SearchInput queryObject)
+        {
+            IQueryable<T> query = QueryRecords(IncludeRelatedObjects(entitySet, "List"), queryObject);
+            IQueryable<T> ordered = SortRecords(query, queryObject);
+            if (ordered == null)
+            {
+                ordered = query;
+            }
+
+            int size = queryObject != null && queryObject.size.HasValue ? queryObject.size.Value : 0;
+            int page = queryObject != null && queryObject.page.HasValue ? queryObject.page.Value : 0;
+            if (size > 0 && page > 0)
+            {
+                ordered = ordered.Skip(size * (page - 1)).Take(size);
+            }
+
+            return PostList(ordered.AsNoTracking().ToList());
+        }
+
+        /// <summary>
+        /// Every record.
+        /// </summary>
+        public virtual List<T> ListAll()
+        {
+            return PostList(entitySet.AsNoTracking().ToList());
+        }
+
+        /// <summary>
+        /// Up to size records (all when size is not positive) that match the search input, in
+        /// random order.
+        /// </summary>
+        public virtual List<T> ListRandom(SearchInput queryObject)
+        {
+            IQueryable<T> query = QueryRecords(entitySet, queryObject).OrderBy(l => Guid.NewGuid());
+            if (queryObject != null && queryObject.size.HasValue && queryObject.size.Value > 0)
+            {
+                query = query.Take(queryObject.size.Value);
+            }
+            return PostList(query.AsNoTracking().ToList());
+        }
+
+        /// <summary>
+        /// How many records match the search input.
+        /// </summary>
+        public virtual int ListTotal(SearchInput queryObject)
+        {
+            return QueryRecords(entitySet, queryObject).Count();
+        }
+
+        /// <summary>
+        /// Includes the related objects named for the given list.
+        /// </summary>
+        private IQueryable<T> IncludeRelatedObjects(IQueryable<T> query, string list)
+        {
+            string paths = relatedObjects;
+            if (relatedObjects.IndexOf(":") > 0)
+            {
+                string[] objs = relatedObjects.Split(':');
+                paths = objs[0].Split(',').Any(l => l.Trim().Equals(list, StringComparison.OrdinalIgnoreCase)) ? objs[1] : string.Empty;
+            }
+
+            foreach (string path in paths.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                query = query.Include(path.Trim());
+            }
+            return query;
+        }
+
+        #endregion
+    }
+}
