@@ -6,7 +6,6 @@ using System.Threading;
 using DataAccess.Repositories.Inventory;
 using DataAccess.Repositories.List;
 using IDataAccess.Models;
-using IDataAccess.Models.List;
 using PrileTor.CRUDS.Repository;
 using PrileTor.ICRUDS;
 using PrileTor.ICRUDS.SQLExtensions;

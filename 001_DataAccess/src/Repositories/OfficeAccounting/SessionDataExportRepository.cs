@@ -6,7 +6,6 @@ using PrileTor.ICRUDS;
 using PrileTor.CRUDS;
 using PrileTor.ICRUDS.Extension;
 
-using IDataAccess.Models.OfficeAccounting;
 
 using PrileTor.CRUDS.Repository;
 using DataAccess.Repository;

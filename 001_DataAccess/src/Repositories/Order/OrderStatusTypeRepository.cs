@@ -4,7 +4,6 @@ using System.Linq;
 using PrileTor.ICRUDS;
 using System.Linq.Expressions;
 using DataAccess.Repository;
-using PrileTor.Util;
 using System.Configuration;
 using PrileTor.CRUDS.Repository;
 using System.Data.SqlClient;

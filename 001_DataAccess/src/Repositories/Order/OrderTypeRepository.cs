@@ -5,7 +5,6 @@ using System.Configuration;
 using System.Linq;
 using System.Linq.Expressions;
 using PrileTor.ICRUDS;
-using PrileTor.Util;
 
 namespace DataAccess.Repositories.Order
 {

@@ -4,7 +4,6 @@ using PrileTor.ICRUDS;
 using IDataAccess.Models.AdapterType;
 using System.Collections.Generic;
 using DataAccess.Repository;
-using PrileTor.Util;
 using System.Configuration;
 using PrileTor.CRUDS.Repository;
 using System.ServiceModel;

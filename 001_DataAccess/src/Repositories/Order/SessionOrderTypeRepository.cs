@@ -1,4 +1,3 @@
-using DataAccess.Models.Order;
 using IDataAccess.Models;
 using System.ServiceModel;
 using PrileTor.CRUDS.Repository;

@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace IDataAccess.Models
+{
+    /// <summary>
+    /// A product category.
+    /// </summary>
+    [DataContract]
+    public class Category
+    {
+        /// <summary>
+        /// Primary key, assigned by the repository before the record is created.
+        /// </summary>
+        [DataMember]
+        public Guid UID { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Tag { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public string UserID { get; set; }
+    }
+}

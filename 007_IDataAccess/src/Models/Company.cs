@@ -1,0 +1,89 @@
+using System;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Runtime.Serialization;
+
+namespace IDataAccess.Models
+{
+    /// <summary>
+    /// A supplier or customer company.
+    /// </summary>
+    [DataContract]
+    public class Company
+    {
+        /// <summary>
+        /// Primary key, assigned by the repository before the record is created.
+        /// </summary>
+        [DataMember]
+        public Guid UID { get; set; }
+
+        [DataMember]
+        public string LegalName { get; set; }
+
+        [DataMember]
+        public string LegalCode { get; set; }
+
+        /// <summary>
+        /// National tax number.
+        /// </summary>
+        [DataMember]
+        public string NTN { get; set; }
+
+        /// <summary>
+        /// Sales tax registration number.
+        /// </summary>
+        [DataMember]
+        public string STRN { get; set; }
+
+        [DataMember]
+        public string Secretary { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public string Address { get; set; }
+
+        [DataMember]
+        public string City { get; set; }
+
+        [DataMember]
+        public string State { get; set; }
+
+        [DataMember]
+        public string Country { get; set; }
+
+        [DataMember]
+        public string PostalCode { get; set; }
+
+        [DataMember]
+        public string Cell { get; set; }
+
+        [DataMember]
+        public string Phone { get; set; }
+
+        [DataMember]
+        public string Email { get; set; }
+
+        [DataMember]
+        public string UserID { get; set; }
+
+        /// <summary>
+        /// Time the record was created, in UTC.
+        /// </summary>
+        [DataMember]
+        public DateTime? RegistrationTime { get; set; }
+
+        /// <summary>
+        /// Row version the database sets on every write; used as the concurrency token.
+        /// </summary>
+        [DataMember]
+        public byte[] RowVersion { get; set; }
+
+        /// <summary>
+        /// Subscription stamped on the record for export only; not stored.
+        /// </summary>
+        [NotMapped]
+        [DataMember]
+        public string SubscriptionID { get; set; }
+    }
+}

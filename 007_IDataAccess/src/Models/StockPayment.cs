@@ -1,0 +1,48 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace IDataAccess.Models
+{
+    /// <summary>
+    /// A payment made on a stock transaction. Navigation properties are not data members, so no
+    /// reference cycle reaches the wire; the adapter types carry related records.
+    /// </summary>
+    [DataContract]
+    public class StockPayment
+    {
+        /// <summary>
+        /// Primary key, assigned by the repository before the record is created.
+        /// </summary>
+        [DataMember]
+        public Guid UID { get; set; }
+
+        /// <summary>
+        /// Key of the stock transaction.
+        /// </summary>
+        [DataMember]
+        public Guid? TransactionID { get; set; }
+
+        [DataMember]
+        public DateTime PaymentTime { get; set; }
+
+        [DataMember]
+        public decimal Amount { get; set; }
+
+        [DataMember]
+        public string Note { get; set; }
+
+        [DataMember]
+        public string UserID { get; set; }
+
+        /// <summary>
+        /// Row version the database sets on every write; used as the concurrency token.
+        /// </summary>
+        [DataMember]
+        public byte[] RowVersion { get; set; }
+
+        /// <summary>
+        /// The stock transaction (TransactionID).
+        /// </summary>
+        public virtual StockTransaction StockTransaction { get; set; }
+    }
+}
