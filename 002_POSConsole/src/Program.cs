@@ -73,13 +73,13 @@ namespace POSConsole
                             // Only the in-memory AppSettings value changes; the configuration file
                             // on disk is untouched. It has to be set before StartServices below so
                             // the services see it.
-                            ConfigurationManager.AppSettings["EnableSecurity"]="true";
+                            SetAppSetting("EnableSecurity", "true");
                         }
                         // The argument text is matched exactly as written here; any other spelling
                         // is ignored.
                         if (a.Equals("DisbleSecurity", StringComparison.OrdinalIgnoreCase))
                         {
-                            ConfigurationManager.AppSettings["EnableSecurity"] = "false";
+                            SetAppSetting("EnableSecurity", "false");
                         }
                     }
                 }
@@ -791,6 +791,18 @@ namespace POSConsole
             Server.ClientTimeoutMinutes = 0;
         }
 
+
+        /// <summary>
+        /// Sets an application setting in memory. The settings read through ConfigurationManager
+        /// are read-only copies of the loaded configuration, so the change is made in the loaded
+        /// configuration itself (Mono's configuration system); the file on disk is untouched.
+        /// </summary>
+        private static void SetAppSetting(string key, string value)
+        {
+            var configSystem = typeof(ConfigurationManager).GetProperty("ConfigurationSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null, null);
+            var configuration = (Configuration)configSystem.GetType().GetProperty("Configuration", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(configSystem, null);
+            configuration.AppSettings.Settings[key].Value = value;
+        }
 
         /// <summary>
         /// All command errors use this output. correctFormat adds a usage line when it is given.

@@ -14,7 +14,6 @@ using System.Threading;
 using System.Net.Security;
 using System.ComponentModel;
 using PrileTor.CRUDS.Indigo;
-using DataAccess.Repositories.Exam;
 using PrileTor.CRUDS.Repository;
 using DataAccess;
 using IDataAccess;
@@ -222,7 +221,7 @@ namespace POSLibrary
 
             #region Customer
 
-            AuthorizedClientServiceRepository = new AuthorizedClientServiceRepository(LocalServer: this);
+            AuthorizedClientServiceRepository = new AuthorizedClientServiceRepository(posServer: this);
             StartService(Strings.PrileTor_ICRUDS_IWCFService_1_DataAccess_Models_AuthorizedClient___PrileTor_CRUDS_Indigo_Service_Customers, typeof(PrileTor.ICRUDS.IWCFService<IDataAccess.Models.AuthorizedClient>), typeof(AuthorizedClientServiceRepository), AuthorizedClientServiceRepository, ConfigurationManager.AppSettings["CustomerBindingType"], ConfigurationManager.AppSettings["CustomerPort"], ConfigurationManager.AppSettings["IPAddress"], ConfigurationManager.AppSettings["CustomerRelativeAddress"], 1, enableSecurity, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, 1);
 
             #endregion
