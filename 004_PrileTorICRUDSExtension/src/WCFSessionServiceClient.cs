@@ -171,6 +171,7 @@ namespace PrileTor.ICRUDS.Extension
             : base(serviceFactory, null)
         {
             m_FactoryService = sessionServiceFactory;
+            OpenFactory(sessionServiceFactory);
             // The title is placed into progress messages, such as "Creating new {title}...". The
             // default empty title leaves a blank in the text.
             base.ServiceEntityMessageTitle = serviceEntityMessageTitle;
@@ -185,6 +186,7 @@ namespace PrileTor.ICRUDS.Extension
             : base(asyncServiceFactory, null)
         {
             m_FactoryServiceAsync = sessionServiceAsyncFactory;
+            OpenFactory(sessionServiceAsyncFactory);
             base.ServiceEntityMessageTitle = serviceEntityMessageTitle; 
         }
 

@@ -171,6 +171,7 @@ namespace PrileTor.ICRUDS
         public WCFServiceClient(ChannelFactory<IWCFService<T>> serviceFactory, String serviceEntityMessageTitle = "")
         {
             m_ServiceFactory = serviceFactory;
+            OpenFactory(serviceFactory);
             ServiceEntityMessageTitle = serviceEntityMessageTitle;
         }
 
@@ -180,7 +181,19 @@ namespace PrileTor.ICRUDS
         public WCFServiceClient(ChannelFactory<IWCFServiceAsync<T>> asyncServiceFactory, String serviceEntityMessageTitle = "")
         {
             m_AsyncServiceFactory = asyncServiceFactory;
+            OpenFactory(asyncServiceFactory);
             ServiceEntityMessageTitle = serviceEntityMessageTitle;
+        }
+
+        /// <summary>
+        /// Opens a channel factory on a thread of its own (see <see cref="CommunicationThread"/>).
+        /// </summary>
+        protected static void OpenFactory(ICommunicationObject factory)
+        {
+            if (factory != null && factory.State == CommunicationState.Created)
+            {
+                CommunicationThread.Run(factory.Open);
+            }
         }
 
         #endregion

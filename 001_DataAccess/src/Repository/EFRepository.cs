@@ -240,6 +240,9 @@ namespace DataAccess.Repository
             {
                 var local = entitySet.Find(GetTypedKey(id));
 
+                // The tracked copy may be older than the row (plain SQL updates bypass the
+                // context), so it is reloaded before the new values are compared with it.
+                context.Entry(local).Reload();
                 context.Entry(local)
                     .CurrentValues.SetValues(contentObject);
             }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Xml;
+using PrileTor.ICRUDS;
 
 namespace PrileTor.CRUDS.Indigo
 {
@@ -106,7 +107,7 @@ namespace PrileTor.CRUDS.Indigo
                     host = instanceHost;
                 }
 
-                host.Open();
+                CommunicationThread.Run(host.Open);
                 m_Hosts[name] = host;
                 ReportMessage(string.Format("Service {0} started at {1}{2}", name, host.BaseAddresses[0], relativeAddress));
             }
@@ -127,7 +128,7 @@ namespace PrileTor.CRUDS.Indigo
                 m_Hosts.Remove(name);
                 try
                 {
-                    host.Close();
+                    CommunicationThread.Run(host.Close);
                 }
                 catch (Exception)
                 {

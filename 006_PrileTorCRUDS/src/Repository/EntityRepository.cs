@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Infrastructure;
 using System.Linq;
+using System.Linq.Expressions;
 using PrileTor.ICRUDS;
 
 namespace PrileTor.CRUDS.Repository
@@ -106,7 +109,21 @@ namespace PrileTor.CRUDS.Repository
         /// </summary>
         public virtual T Read(object id)
         {
-            T contentObject = entitySet.Find(GetTypedKey(id));
+            T contentObject;
+            IQueryable<T> query = IncludeRelatedObjects(entitySet, "Read");
+            if (query == entitySet)
+            {
+                contentObject = entitySet.Find(GetTypedKey(id));
+            }
+            else
+            {
+                // The key lookup has to be a query to carry the includes.
+                var key = ((IObjectContextAdapter)context).ObjectContext.CreateObjectSet<T>().EntitySet.ElementType.KeyMembers[0].Name;
+                var record = Expression.Parameter(typeof(T), "l");
+                var property = Expression.Property(record, key);
+                var matches = Expression.Lambda<Func<T, bool>>(Expression.Equal(property, Expression.Constant(GetTypedKey(id), property.Type)), record);
+                contentObject = query.SingleOrDefault(matches);
+            }
             return contentObject == null ? null : PostRead(contentObject);
         }
 
@@ -115,8 +132,16 @@ namespace PrileTor.CRUDS.Repository
         /// </summary>
         public virtual T Update(T contentObject)
         {
-            entitySet.Attach(contentObject);
-            context.Entry(contentObject).State = EntityState.Modified;
+            T tracked = Tracked(contentObject);
+            if (tracked != null)
+            {
+                context.Entry(tracked).CurrentValues.SetValues(contentObject);
+            }
+            else
+            {
+                entitySet.Attach(contentObject);
+                context.Entry(contentObject).State = EntityState.Modified;
+            }
             return context.SaveChanges() > 0 ? PostUpdate(contentObject) : null;
         }
 
@@ -125,12 +150,26 @@ namespace PrileTor.CRUDS.Repository
         /// </summary>
         public virtual T Delete(T contentObject)
         {
-            if (context.Entry(contentObject).State == EntityState.Detached)
+            T tracked = Tracked(contentObject);
+            if (tracked == null)
             {
                 entitySet.Attach(contentObject);
+                tracked = contentObject;
             }
-            entitySet.Remove(contentObject);
+            entitySet.Remove(tracked);
             return context.SaveChanges() > 0 ? PostDelete(contentObject) : null;
+        }
+
+        /// <summary>
+        /// The record this context tracks under the key of the given one, or null.
+        /// </summary>
+        private T Tracked(T contentObject)
+        {
+            var objectContext = ((IObjectContextAdapter)context).ObjectContext;
+            var set = objectContext.CreateObjectSet<T>().EntitySet;
+            var key = objectContext.CreateEntityKey(set.EntityContainer.Name + "." + set.Name, contentObject);
+            ObjectStateEntry entry;
+            return objectContext.ObjectStateManager.TryGetObjectStateEntry(key, out entry) ? (T)entry.Entity : null;
         }
 
         /// <summary>

@@ -302,8 +302,7 @@ namespace DataAccess.Repositories.Inventory
 
                 // This keeps the text of the configured connection string from "data source" up to
                 // "App=". Both must be present, in that case and order, or Substring throws. The
-                // SQL runs outside the EF context, so entities it already tracks are not
-                // refreshed.
+                // SQL runs outside the EF context; Update reloads a tracked client before writing.
                 string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(x, y - x);
                 con = new SqlConnection(sqlconString);
 
