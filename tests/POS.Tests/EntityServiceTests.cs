@@ -23,7 +23,7 @@ namespace POS.Tests
         private static int s_Port = 19400;
 
         /// <summary>
-        /// Drives one service through its operations; returns the listed record.
+        /// Drives one service through its operations; returns the record read back.
         /// </summary>
         private static T RoundTrip<T>(Type repositoryType, T record, Func<T, string> key, Action<T> change, Func<T, string> changed, Func<T, SearchInput> search) where T : class
         {
@@ -43,7 +43,7 @@ namespace POS.Tests
                 Assert.Single(listed);
                 Assert.NotNull(client.Delete(read));
                 Assert.Null(client.Read(key(created)));
-                return listed[0];
+                return read;
             }
             catch (Exception ex) when (!(ex is Xunit.Sdk.XunitException))
             {
