@@ -403,7 +403,8 @@ sealed class Engine : IDisposable
             if (!s[a].Named(e[c - 2].Name) || !s[a - 1].Is("AS") || (a + 1 < s.Count && s[a + 1].Op("."))) continue;
             if (s[a - 2].Ident) type = Scalar("SELECT type FROM __tsql_types WHERE tbl = @0 AND col = @1", s[a - 2].Name, col);
             if (!s[a - 2].Op(")")) continue;
-            for (open = a - 2; (d += s[open].Op(")") ? 1 : s[open].Op("(") ? -1 : 0) != 0; open--) { }
+            for (open = a - 2; open > 0 && (d += s[open].Op(")") ? 1 : s[open].Op("(") ? -1 : 0) != 0; open--) { }
+            if (d != 0) break;
             var item = (Projection(s.GetRange(open + 1, a - 3 - open)) ?? new List<List<Tok>>()).FirstOrDefault(it =>
                 it.Count > 0 && it[it.Count - 1].Named(col) && (it.Count == 1 || it[it.Count - 2].Is("AS") || it[it.Count - 2].Op(".")));
             if (item != null) type = TypeOf(item.Count > 2 && item[item.Count - 2].Is("AS") ? item.GetRange(0, item.Count - 2) : item, s, depth + 1);
