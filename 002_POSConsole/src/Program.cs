@@ -214,9 +214,12 @@ namespace POSConsole
                                         if (m.RegistrationTimer == null)
                                         {
                                             //Initialize and start the timer
-                                            m.RegistrationTimer = new Timer(m.RegistrationTimer_Callback, null,
-                                            new TimeSpan(0, m.Server.ClientTimeoutMinutes, 0),
-                                            new TimeSpan(0, m.Server.ClientTimeoutMinutes, 0));
+                                            lock (m)
+                                            {
+                                                m.RegistrationTimer = new Timer(m.RegistrationTimer_Callback, null,
+                                                new TimeSpan(0, m.Server.ClientTimeoutMinutes, 0),
+                                                new TimeSpan(0, m.Server.ClientTimeoutMinutes, 0));
+                                            }
                                             Console.WriteLine("");
                                             Console.WriteLine("------------------------------");
                                             Console.WriteLine("CLIENTS REGISTRATION OPENED:");
@@ -761,12 +764,17 @@ namespace POSConsole
 
         /// <summary>
         /// Runs on a thread-pool thread when the window expires. It must close the window first so
-        /// a new openr can be accepted while the list is printed.
+        /// a new openr can be accepted while the list is printed; the timer is released under the
+        /// lock that openr holds while it sets the timer.
         /// </summary>
         public void RegistrationTimer_Callback(Object state)
         {
-            RegistrationTimer.Dispose();
-            RegistrationTimer = null;
+            lock (this)
+            {
+                Server.ClientTimeoutMinutes = 0;
+                RegistrationTimer.Dispose();
+                RegistrationTimer = null;
+            }
             try
             {
                 if (Server.AuthorizedClientServiceRepository != null)
@@ -787,8 +795,6 @@ namespace POSConsole
             {
                 PrintException(ex);
             }
-            // Reset after the listing, even when the listing threw.
-            Server.ClientTimeoutMinutes = 0;
         }
 
 
@@ -873,7 +879,7 @@ namespace POSConsole
                     a.Username,
                     a.IPAddress, a.MacAddress, 
                     a.Approved.HasValue ? a.Approved.Value ? "Y" : "N" : "N",
-                    a.ApprovalTime.Value.ToLocalTime().ToString("yyMMddHHmmss"));
+                    a.ApprovalTime.HasValue ? a.ApprovalTime.Value.ToLocalTime().ToString("yyMMddHHmmss") : "");
             }
             Console.WriteLine("---------------------------------------------------------");
             Console.WriteLine(string.Format("TOTAL= {0}", list.Count));
@@ -895,8 +901,8 @@ namespace POSConsole
                     authorizedClient.Workstation,
                     authorizedClient.IPAddress,
                     authorizedClient.MacAddress,
-                    authorizedClient.RequestTime.Value.ToLocalTime().ToString("yyMMddHHmmss"),
-                    authorizedClient.ApprovalTime.Value.ToLocalTime().ToString("yyMMddHHmmss"),
+                    authorizedClient.RequestTime.HasValue ? authorizedClient.RequestTime.Value.ToLocalTime().ToString("yyMMddHHmmss") : "",
+                    authorizedClient.ApprovalTime.HasValue ? authorizedClient.ApprovalTime.Value.ToLocalTime().ToString("yyMMddHHmmss") : "",
                     authorizedClient.Approved.HasValue ? authorizedClient.Approved.Value ? "APPROVED" : "NOT APPROVED" : "NOT APPROVED",
                     authorizedClient.Blocked.HasValue ? authorizedClient.Blocked.Value ? "BLOCKED" : "READY" : "READY",
                     authorizedClient.Override.HasValue ? authorizedClient.Override.Value ? "ON" : "OFF" : "OFF",

@@ -73,7 +73,7 @@ namespace POSLibrary
                     tcpBinding = new NetTcpBinding(SecurityMode.None);
                 }
 
-                tcpBinding.TransferMode = TransferMode.Streamed;
+                tcpBinding.TransferMode = TransferMode.Buffered;
                 tcpBinding.MaxReceivedMessageSize = maxMessageSize;
                 int timeout = 180;
                 try
@@ -109,7 +109,7 @@ namespace POSLibrary
                     tcpBinding = new NetTcpBinding(SecurityMode.None);
                 }
 
-                tcpBinding.TransferMode = TransferMode.Buffered;
+                tcpBinding.TransferMode = TransferMode.Streamed;
                 tcpBinding.MaxReceivedMessageSize = maxMessageSize;
                 int timeout = 180;
                 try
@@ -389,6 +389,9 @@ namespace POSLibrary
                 StopService(Strings.PrileTor_ICRUDS_IWCFService_1_PrileTor_ICRUDS_SearchInput___PrileTor_CRUDS_Indigo_Service_SessionStatistics);
                 StopService(Strings.PrileTor_ICRUDS_IWCFService_1_DataAccess_Models_AuthorizedClient___PrileTor_CRUDS_Indigo_Service_Customers);
                 #endregion
+
+                // The default services, and any other service still running.
+                base.StopServices();
             }
         }
 

@@ -82,7 +82,10 @@ namespace PrileTor.ICRUDS.Extension
             ((ICommunicationObject)sender).Abort();
             // Clearing the field makes the next WCFService access create a fresh channel and
             // session. Any server-side session state from the faulted channel is lost.
-            m_WCFService = null;
+            lock (m_ServiceChannelInstantiationLock)
+            {
+                m_WCFService = null;
+            }
         }
        
         #endregion
@@ -123,7 +126,10 @@ namespace PrileTor.ICRUDS.Extension
         {
             ((ICommunicationObject)sender).Faulted -= new EventHandler(m_WCFAsyncService_Faulted);
             ((ICommunicationObject)sender).Abort();
-            m_WCFAsyncService = null;
+            lock (m_ServiceChannelInstantiationLock)
+            {
+                m_WCFAsyncService = null;
+            }
         }
 
         #endregion
@@ -447,7 +453,7 @@ namespace PrileTor.ICRUDS.Extension
             {
                 // The failure report carries no MethodInput, so listeners cannot see the target of
                 // a failed call.
-                ReportContentObject(null, new MethodEventArgs { MethodType = MethodType.Method, Exception = true, ExceptionMessage = ex.Message });
+                ReportObject(null, new MethodEventArgs { MethodType = MethodType.Method, Exception = true, ExceptionMessage = ex.Message });
             }
         }
 
@@ -474,7 +480,7 @@ namespace PrileTor.ICRUDS.Extension
             }
             catch (Exception ex)
             {
-                ReportContentObject(null, new MethodEventArgs { MethodType = MethodType.MethodObject, Exception = true, ExceptionMessage = ex.Message });
+                ReportObject(null, new MethodEventArgs { MethodType = MethodType.MethodObject, Exception = true, ExceptionMessage = ex.Message });
             }
         }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 using IDataAccess.Models;
 using POSConsole;
 using POSLibrary;
@@ -48,7 +50,8 @@ namespace POS.Tests
 
         /// <summary>
         /// The register commands as the console runs them: listu, authorize, lista, password,
-        /// feature (underscores as spaces), info, list, nopassword, remove.
+        /// feature (underscores as spaces), info, list, nopassword, remove; a client that has no
+        /// request or approval time is listed and shown too.
         /// </summary>
         [Fact]
         public void RegisterCommandsManageAClient()
@@ -78,6 +81,10 @@ namespace POS.Tests
             Assert.Contains("USER: user" + tag, Print(p => p.PrintAction(register.RemoveClient(id), "REMOVED")));
             Assert.Contains("No record found.", Print(p => p.PrintAction(register.Read(id.ToString()), "INFORMATION")));
             Assert.DoesNotContain("user" + tag, Print(p => p.PrintList(List(register, null), "ALL")));
+
+            var neverApproved = new AuthorizedClient { ClientID = id, Username = "user" + tag };
+            Assert.Contains(id + " N\tuser" + tag, Print(p => p.PrintList(new List<AuthorizedClient> { neverApproved }, "NEW")));
+            Assert.Contains("NOT APPROVED\tREADY", Print(p => p.PrintAction(neverApproved, "INFORMATION")));
         }
 
         /// <summary>
@@ -131,7 +138,7 @@ namespace POS.Tests
         /// <summary>
         /// The Customers service as a POS client calls it: a new client registering inside the
         /// window is approved and reported authenticated; the subscription and tax rates come from
-        /// the settings.
+        /// the settings, read alike in any culture.
         /// </summary>
         [Fact]
         public void CustomersServiceAnswersAPosClient()
@@ -145,7 +152,16 @@ namespace POS.Tests
             Assert.Equal(new bool?[] { true, false }, new[] { client.Approved, client.Blocked });
             Assert.Equal(1, register.MethodSearchObject(new SearchInput { key = "USER" + tag, source = "ws" + tag }, "GetAuthenticatedClientStatus"));
             Assert.Equal("Retail", register.MethodSearchObject(new SearchInput(), "GetOfficeSubscription"));
-            Assert.Equal("0:0", register.Method("GetConfiguredTaxRates"));
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal("7.5:0", register.Method("GetConfiguredTaxRates"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         /// <summary>

@@ -56,6 +56,21 @@ namespace POS.Tests
         }
 
         /// <summary>
+        /// An order's items list by the order key alone, and with no search input at all; a
+        /// delete by key alone returns the removed record.
+        /// </summary>
+        [Fact]
+        public void OrderItemsListByOrderAndDeleteByKey()
+        {
+            var order = new OrderRepository().Create(new Models.Order { Title = "rule" + Guid.NewGuid().ToString("N"), OrderTime = DateTime.UtcNow });
+            var item = new OrderItemRepository().Create(new Models.OrderItem { OrderID = order.UID, ItemName = "item", Quantity = 1, Cost = 1 });
+
+            Assert.Equal(item.UID, new OrderItemRepository().List(new SearchInput { key = order.UID.ToString() }).Single().UID);
+            Assert.Contains(new OrderItemRepository().List(null), l => l.UID == item.UID);
+            Assert.Equal(item.UID, new OrderItemRepository().Delete(null, item.UID.ToString()).UID);
+        }
+
+        /// <summary>
         /// Tokens count up per station and day; CreateWithOrder also places an order that carries
         /// the token, in the status GetPlacedOrderStatus reads.
         /// </summary>

@@ -95,7 +95,7 @@ namespace POS.Tests
                 Assert.Equal(DefaultPorts.Length, messages.Count(m => m.Contains(" started at net.tcp://")));
                 Assert.Empty(DefaultPorts.Where(p => !Accepts(p)));
                 Assert.NotNull(Client<Category>("CategoryPort", "Category").List(new SearchInput { keyword = "" }));
-                Assert.Equal("0:0", Client<AuthorizedClient>("CustomerPort", "Customers").Method("GetConfiguredTaxRates"));
+                Assert.Equal("7.5:0", Client<AuthorizedClient>("CustomerPort", "Customers").Method("GetConfiguredTaxRates"));
                 Assert.NotNull(server.AuthorizedClientServiceRepository);
             }
             finally
@@ -109,17 +109,19 @@ namespace POS.Tests
 
         /// <summary>
         /// User data security: with DataSecurity configured a session repository serves nothing
-        /// until Authenticate names a client whose user data security (Override) is on.
+        /// until Authenticate names a client whose user data security (Override) is on, with its
+        /// password.
         /// </summary>
         [Fact]
         public void SessionRepositoryServesOnlyAfterAuthenticate()
         {
-            Assert.Equal("null,0,0,null,1,list", ConsoleRun.InDataSecurityDomain(typeof(ServerStartTests), nameof(AuthenticateThenList)));
+            Assert.Equal("null,0,0,0,null,1,list,0,1", ConsoleRun.InDataSecurityDomain(typeof(ServerStartTests), nameof(AuthenticateThenList)));
         }
 
         /// <summary>
         /// Lists categories before and after authenticating an unknown user, a client without
-        /// user data security and one with it; called inside the DataSecurity domain.
+        /// user data security and one with it, without and with its password, then authenticates
+        /// an adapter session the same way; called inside the DataSecurity domain.
         /// </summary>
         public static string AuthenticateThenList()
         {
@@ -134,9 +136,13 @@ namespace POS.Tests
             var results = new List<string> { list() };
             results.Add(repository.MethodSearchObject(new SearchInput { key = "nobody" + tag }, "Authenticate").ToString());
             results.Add(repository.MethodSearchObject(new SearchInput { key = "plain" + tag }, "Authenticate").ToString());
-            results.Add(list());
             results.Add(repository.MethodSearchObject(new SearchInput { key = "SECURE" + tag }, "Authenticate").ToString());
             results.Add(list());
+            results.Add(repository.MethodSearchObject(new SearchInput { key = "SECURE" + tag, keyword = "pw" + tag }, "Authenticate").ToString());
+            results.Add(list());
+            var adapter = new SessionPlaceAdapterRepository();
+            results.Add(adapter.MethodSearchObject(new SearchInput { key = "secure" + tag }, "Authenticate").ToString());
+            results.Add(adapter.MethodSearchObject(new SearchInput { key = "secure" + tag, keyword = "pw" + tag }, "Authenticate").ToString());
             return string.Join(",", results);
         }
     }

@@ -20,7 +20,8 @@ namespace POS.Tests
         private static int s_Port = 19470;
 
         /// <summary>
-        /// The synchronous calls and the event-reporting asynchronous calls reach the service.
+        /// The synchronous calls and the event-reporting asynchronous calls reach the service; a
+        /// failed named method is reported on the same event as its result.
         /// </summary>
         [Fact]
         public void SyncAndReportedAsyncCalls()
@@ -56,6 +57,16 @@ namespace POS.Tests
                 Assert.True(done.WaitOne(30000));
                 Assert.Equal(MethodType.Delete, deleteArgs.MethodType);
                 Assert.Null(client.Read(created.UID.ToString()));
+
+                var failures = new List<MethodType>();
+                client.OnObject += (value, args) => { lock (failures) { if (args.Exception) failures.Add(args.MethodType); } done.Set(); };
+                done.Reset();
+                client.MethodAsync("NoSuchTarget");
+                Assert.True(done.WaitOne(30000));
+                done.Reset();
+                client.MethodObjectAsync(k, "NoSuchTarget");
+                Assert.True(done.WaitOne(30000));
+                Assert.Equal(new[] { MethodType.Method, MethodType.MethodObject }, failures.ToArray());
 
                 var asyncClient = new WCFSessionServiceClient<Category>(new ChannelFactory<IWCFSessionServiceAsync<Category>>(TestServer.Binding(), TestServer.Address(typeof(SessionCategoryRepository), port)));
                 var result = asyncClient.BeginList(new SearchInput { keyword = k }, null, null);

@@ -92,10 +92,13 @@ namespace DataAccess.Repository
 
                         if (!string.IsNullOrEmpty(userName))
                         {
-                            client = new POSEntities().AuthorizedClients
-                                .Where(l => l.Username.Equals(
-                                    userName, StringComparison.OrdinalIgnoreCase))
-                                .SingleOrDefault();
+                            using (var db = new POSEntities())
+                            {
+                                client = db.AuthorizedClients
+                                    .Where(l => l.Username.Equals(
+                                        userName, StringComparison.OrdinalIgnoreCase))
+                                    .SingleOrDefault();
+                            }
                         }
 
                         if (client != null)
@@ -138,15 +141,20 @@ namespace DataAccess.Repository
 
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
-                            client = new POSEntities().AuthorizedClients
-                                .Where(l => l.Username.Equals(
-                                    searchInput.key, StringComparison.OrdinalIgnoreCase))
-                                .SingleOrDefault();
+                            using (var db = new POSEntities())
+                            {
+                                client = db.AuthorizedClients
+                                    .Where(l => l.Username.Equals(
+                                        searchInput.key, StringComparison.OrdinalIgnoreCase))
+                                    .SingleOrDefault();
+                            }
                         }
 
                         if (client != null)
                         {
-                            if ((client.Override.HasValue ? client.Override.Value : false))
+                            // The client proves its user name with its password, given as the keyword.
+                            if ((client.Override.HasValue ? client.Override.Value : false)
+                                && string.Equals(client.Password, searchInput.keyword))
                             {
                                 ConnectionString = ((POSEntities)context).Database.Connection.ConnectionString =
                                     string.Format(
@@ -239,6 +247,10 @@ namespace DataAccess.Repository
             if (id != null)
             {
                 var local = entitySet.Find(GetTypedKey(id));
+                if (local == null)
+                {
+                    return null;
+                }
 
                 // The tracked copy may be older than the row (plain SQL updates bypass the
                 // context), so it is reloaded before the new values are compared with it.
@@ -299,6 +311,10 @@ namespace DataAccess.Repository
             if (id != null)
             {
                 localObject = entitySet.Find(GetTypedKey(id));
+                if (localObject == null)
+                {
+                    return null;
+                }
 
                 removedObject = entitySet.Remove(localObject);
             }
@@ -316,7 +332,7 @@ namespace DataAccess.Repository
             {
                 removedObject = PostDelete(removedObject);
 
-                return contentObject;
+                return removedObject;
             }
 
             return null;

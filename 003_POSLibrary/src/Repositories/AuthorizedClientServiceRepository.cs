@@ -24,7 +24,10 @@ namespace POSLibrary.Repositories
             AuthorizedClient remoteClient = null;
             if (!string.IsNullOrEmpty(client.Username) && !string.IsNullOrEmpty(client.Workstation))
             {
-                remoteClient = new POSEntities().AuthorizedClients.Where(c => c.Username.Equals(client.Username, StringComparison.OrdinalIgnoreCase) && c.Workstation.Equals(client.Workstation, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                using (var db = new POSEntities())
+                {
+                    remoteClient = db.AuthorizedClients.Where(c => c.Username.Equals(client.Username, StringComparison.OrdinalIgnoreCase) && c.Workstation.Equals(client.Workstation, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                }
             }
             else if (client.ClientID > 0)
             {
@@ -67,7 +70,11 @@ namespace POSLibrary.Repositories
         {
             if (!string.IsNullOrEmpty(searchInput.source) && !string.IsNullOrEmpty(searchInput.key))
             {
-                var client = new POSEntities().AuthorizedClients.Where(c => c.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase) && c.Workstation.Equals(searchInput.source, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                AuthorizedClient client;
+                using (var db = new POSEntities())
+                {
+                    client = db.AuthorizedClients.Where(c => c.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase) && c.Workstation.Equals(searchInput.source, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                }
                 if (client != null && client.Approved.HasValue)
                 {
                     if (client.Approved.Value)
@@ -91,12 +98,12 @@ namespace POSLibrary.Repositories
             float vatRate = 0.0f, otherTaxRate = 0f;
             try
             {
-                vatRate = float.Parse(ConfigurationManager.AppSettings["SalesTaxRate"]);
+                vatRate = float.Parse(ConfigurationManager.AppSettings["SalesTaxRate"], CultureInfo.InvariantCulture);
             }
             catch { }
             try
             {
-                otherTaxRate = float.Parse(ConfigurationManager.AppSettings["OtherRates"]);
+                otherTaxRate = float.Parse(ConfigurationManager.AppSettings["OtherRates"], CultureInfo.InvariantCulture);
             }
             catch { }
             return string.Format("{0}:{1}", vatRate.ToString(CultureInfo.InvariantCulture), otherTaxRate.ToString(CultureInfo.InvariantCulture));

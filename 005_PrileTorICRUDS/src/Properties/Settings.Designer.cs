@@ -24,7 +24,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string CODSaleBindingType
         {
             get
@@ -46,7 +46,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string CategoryBindingType
         {
             get
@@ -68,7 +68,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string CityBindingType
         {
             get
@@ -90,7 +90,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string ColorBindingType
         {
             get
@@ -112,7 +112,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string CompanyAdapterBindingType
         {
             get
@@ -134,7 +134,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string CounterStationBindingType
         {
             get
@@ -156,7 +156,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string ExpenseAdapterBindingType
         {
             get
@@ -178,7 +178,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string ExpenseTypeAdapterBindingType
         {
             get
@@ -200,7 +200,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string ManufacturerBindingType
         {
             get
@@ -222,7 +222,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string OrderAdapterBindingType
         {
             get
@@ -244,7 +244,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string OrderItemBindingType
         {
             get
@@ -266,7 +266,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string OrderStatusTypeBindingType
         {
             get
@@ -288,7 +288,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string OrderTypeBindingType
         {
             get
@@ -310,7 +310,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string PlaceAdapterBindingType
         {
             get
@@ -332,7 +332,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string ProductAdapterBindingType
         {
             get
@@ -354,7 +354,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SalesPaymentBindingType
         {
             get
@@ -376,7 +376,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SalesTransactionAdapterBindingType
         {
             get
@@ -398,7 +398,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string ServiceTypeBindingType
         {
             get
@@ -420,7 +420,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionCODSaleBindingType
         {
             get
@@ -442,7 +442,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionCategoryBindingType
         {
             get
@@ -464,7 +464,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionCityBindingType
         {
             get
@@ -486,7 +486,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionCompanyAdapterBindingType
         {
             get
@@ -508,7 +508,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionCounterStationBindingType
         {
             get
@@ -530,7 +530,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionExpenseAdapterBindingType
         {
             get
@@ -552,7 +552,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionExpenseTypeAdapterBindingType
         {
             get
@@ -574,7 +574,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionManufacturerBindingType
         {
             get
@@ -596,7 +596,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionOrderAdapterBindingType
         {
             get
@@ -618,7 +618,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionOrderItemBindingType
         {
             get
@@ -640,7 +640,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionOrderStatusTypeBindingType
         {
             get
@@ -662,7 +662,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionOrderTypeBindingType
         {
             get
@@ -684,7 +684,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionPlaceAdapterBindingType
         {
             get
@@ -706,7 +706,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionProductAdapterBindingType
         {
             get
@@ -728,7 +728,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionSalesPaymentBindingType
         {
             get
@@ -750,7 +750,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionSalesTransactionAdapterBindingType
         {
             get
@@ -772,7 +772,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionServiceTypeBindingType
         {
             get
@@ -794,7 +794,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStationTokenBindingType
         {
             get
@@ -816,7 +816,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStatisticsBindingType
         {
             get
@@ -838,7 +838,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockBatchBindingType
         {
             get
@@ -860,7 +860,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockBindingType
         {
             get
@@ -871,7 +871,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockPaymentBindingType
         {
             get
@@ -893,7 +893,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockPurchasedAdapterBindingType
         {
             get
@@ -915,7 +915,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockPurchasedBindingType
         {
             get
@@ -948,7 +948,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockSoldAdapterBindingType
         {
             get
@@ -970,7 +970,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockSoldBindingType
         {
             get
@@ -992,7 +992,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionStockTransactionAdapterBindingType
         {
             get
@@ -1014,7 +1014,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionSummaryReportItemBindingType
         {
             get
@@ -1036,7 +1036,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionUnitBindingType
         {
             get
@@ -1047,7 +1047,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SessionUnitContainerBindingType
         {
             get
@@ -1080,7 +1080,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StationTokenBindingType
         {
             get
@@ -1102,7 +1102,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StatisticsBindingType
         {
             get
@@ -1124,7 +1124,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockBatchBindingType
         {
             get
@@ -1146,7 +1146,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockBindingType
         {
             get
@@ -1157,7 +1157,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockPaymentBindingType
         {
             get
@@ -1179,7 +1179,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockPurchasedAdapterBindingType
         {
             get
@@ -1201,7 +1201,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockPurchasedBindingType
         {
             get
@@ -1234,7 +1234,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockSoldAdapterBindingType
         {
             get
@@ -1256,7 +1256,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockSoldBindingType
         {
             get
@@ -1278,7 +1278,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string StockTransactionAdapterBindingType
         {
             get
@@ -1300,7 +1300,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string SummaryReportItemBindingType
         {
             get
@@ -1322,7 +1322,7 @@ namespace PrileTor.ICRUDS.Properties
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.streamed")]
+        [global::System.Configuration.DefaultSettingValueAttribute("net.tcp.buffered")]
         public string UnitBindingType
         {
             get

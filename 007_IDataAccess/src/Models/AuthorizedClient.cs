@@ -29,7 +29,8 @@ namespace IDataAccess.Models
         public string MacAddress { get; set; }
 
         /// <summary>
-        /// Password put into the DataSecurity connection string when Override is on.
+        /// Password put into the DataSecurity connection string when Override is on; the client
+        /// gives it as the keyword of Authenticate.
         /// </summary>
         [DataMember]
         public string Password { get; set; }

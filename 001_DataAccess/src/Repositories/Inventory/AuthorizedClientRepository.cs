@@ -131,8 +131,12 @@ namespace DataAccess.Repositories.Inventory
 
             // This reads through a new context, so the returned entity is not tracked by this
             // repository's context.
-            AuthorizedClient source = new POSEntities().AuthorizedClients.Where(l => l.ClientID == clientID)
+            AuthorizedClient source;
+            using (var db = new POSEntities())
+            {
+                source = db.AuthorizedClients.Where(l => l.ClientID == clientID)
                                         .SingleOrDefault();
+            }
 
             return source;
         }

@@ -70,12 +70,11 @@ namespace DataAccess.Repositories.Inventory
             }
             // The id is first tried as a Guid. The parse only decides the path; the original id
             // object is what goes to base.Read.
-            try
+            Guid uid;
+            if (Guid.TryParse(id.ToString(), out uid))
             {
-                Guid uid = Guid.Parse(id.ToString());
                 return base.Read(id);
             }
-            catch { }
             // Any id that is not a Guid falls back to a case-insensitive match on Cell or
             // LegalName, and the first match is returned, or null when nothing matches.
             try

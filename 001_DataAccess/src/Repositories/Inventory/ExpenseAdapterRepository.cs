@@ -228,12 +228,14 @@ namespace DataAccess.Repositories.Inventory
                         AuthorizedClient role = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
-                            POSEntities db = new POSEntities();
-                            role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            using (POSEntities db = new POSEntities())
+                            {
+                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            }
                         }
                         if (role!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false))
+                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
                             entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
@@ -293,12 +295,14 @@ namespace DataAccess.Repositories.Inventory
                         AuthorizedClient role = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
-                            POSEntities db = new POSEntities();
-                            role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            using (POSEntities db = new POSEntities())
+                            {
+                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            }
                         }
                         if (role!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false))
+                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
                             entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
@@ -358,12 +362,14 @@ namespace DataAccess.Repositories.Inventory
                         AuthorizedClient role = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
-                            POSEntities db = new POSEntities();
-                            role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            using (POSEntities db = new POSEntities())
+                            {
+                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            }
                         }
                         if (role!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false))
+                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
                             entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
@@ -437,12 +443,14 @@ namespace DataAccess.Repositories.Inventory
                         AuthorizedClient role = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
-                            POSEntities db = new POSEntities();
-                            role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            using (POSEntities db = new POSEntities())
+                            {
+                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                            }
                         }
                         if (role!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false))
+                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
                             entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);

@@ -39,11 +39,13 @@ namespace DataAccess.Repositories.Inventory {
 							IDataAccess.Models.AuthorizedClient base_client = null;
 							
 										  if (!string.IsNullOrEmpty(searchInput.key)) {
-											  base_client = new POSEntities().AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+											  using (POSEntities db = new POSEntities()) {
+												  base_client = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+											  }
 										  }
 									   
 							if (base_client != null) {
-								if (base_client.Override ?? false) {
+								if ((base_client.Override ?? false) && string.Equals(base_client.Password, searchInput.keyword)) {
 								  POSEntities pos_entity = new POSEntities();
 								  pos_entity.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, base_client.Password);
 								  m_EntityRepository = new StockTransactionRepository(pos_entity, "read:StockPurchaseds,StockPayments", false);

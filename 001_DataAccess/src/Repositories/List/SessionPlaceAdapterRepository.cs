@@ -74,13 +74,16 @@ namespace DataAccess.Repositories.List
 
                         if (!String.IsNullOrEmpty(searchInput.key))
                         {
-                            authClient = (new POSEntities()).AuthorizedClients.
-                                                              Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).
-                                                              SingleOrDefault();
+                            using (var db = new POSEntities())
+                            {
+                                authClient = db.AuthorizedClients.
+                                                                  Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).
+                                                                  SingleOrDefault();
+                            }
                         }
 
                         if (authClient != null)
-                            if (authClient.Override ?? false)
+                            if ((authClient.Override ?? false) && string.Equals(authClient.Password, searchInput.keyword))
                             {
                                 var entity = new POSEntities();
                                 entity.Database.Connection.ConnectionString = string.Format(ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString,

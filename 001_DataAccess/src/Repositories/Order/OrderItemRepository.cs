@@ -68,10 +68,9 @@ namespace DataAccess.Repositories.Order
             {
 
             }
-            // When no order number was applied, the keyword is matched instead as a substring of
-            // ItemName or ItemCode. This runs even if searchQuery is null, and in that case it
-            // throws.
-            if (orderNumber == 0)
+            // When no order number was applied, a keyword is matched instead as a substring of
+            // ItemName or ItemCode; without one no keyword filter applies.
+            if (orderNumber == 0 && searchQuery != null && !string.IsNullOrEmpty(searchQuery.keyword))
             {
                 orderItemFilter = l => l.ItemName.Contains(searchQuery.keyword) || l.ItemCode.Contains(searchQuery.keyword);
                 query = query.Where(orderItemFilter);

@@ -56,13 +56,17 @@ namespace DataAccess.Repositories.Order
                         AuthorizedClient authorizedClient = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
-                            authorizedClient = new POSEntities().AuthorizedClients.Where(l =>
-                               l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)
-                            ).SingleOrDefault();
+                            using (var db = new POSEntities())
+                            {
+                                authorizedClient = db.AuthorizedClients.Where(l =>
+                                   l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)
+                                ).SingleOrDefault();
+                            }
                         }
                         if (authorizedClient != null)
                         {
-                            if (authorizedClient.Override.HasValue && authorizedClient.Override.Value)
+                            if (authorizedClient.Override.HasValue && authorizedClient.Override.Value
+                                && string.Equals(authorizedClient.Password, searchInput.keyword))
                             {
                                 POSEntities entity = new POSEntities();
 
