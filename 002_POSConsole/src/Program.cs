@@ -189,11 +189,9 @@ namespace POSConsole
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    //Set Client Authorization Duration
-                                    m.Server.ClientAuthorizationTime = DateTime.UtcNow;
                                     // int.Parse throws on text that is not a number; the outer
                                     // catch reports it.
-                                    m.Server.ClientTimeoutMinutes = int.Parse(pms[1]);
+                                    int minutes = int.Parse(pms[1]);
                                     // Used when RegistrationTimeLimit is missing or not an
                                     // integer, because the empty catch below swallows the parse
                                     // failure.
@@ -206,13 +204,16 @@ namespace POSConsole
                                     // The requested minutes may not exceed the limit. With the
                                     // default of 10, "openr 10" opens a window and "openr 11" is
                                     // refused.
-                                    if (m.Server.ClientTimeoutMinutes <= registrationTimeLimit)
+                                    if (minutes <= registrationTimeLimit)
                                     {
                                         // The due time and the period are both the window length.
                                         // The callback disposes the timer on its first run, so in
                                         // practice it fires only once.
                                         if (m.RegistrationTimer == null)
                                         {
+                                            //Set Client Authorization Duration
+                                            m.Server.ClientAuthorizationTime = DateTime.UtcNow;
+                                            m.Server.ClientTimeoutMinutes = minutes;
                                             //Initialize and start the timer
                                             lock (m)
                                             {

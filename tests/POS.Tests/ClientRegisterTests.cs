@@ -165,6 +165,48 @@ namespace POS.Tests
         }
 
         /// <summary>
+        /// A register whose listing runs while the operator opens a new five-minute window.
+        /// </summary>
+        private class ReopenedRegister : AuthorizedClientServiceRepository
+        {
+            private readonly POSServer m_Server;
+
+            public ReopenedRegister(POSServer server)
+                : base(server)
+            {
+                m_Server = server;
+            }
+
+            public override List<AuthorizedClient> List(SearchInput queryObject)
+            {
+                m_Server.ClientTimeoutMinutes = 5;
+                return base.List(queryObject);
+            }
+        }
+
+        /// <summary>
+        /// openr's timer: when the window expires it is closed and the timer released, then the
+        /// clients registered in it are listed; a window opened again meanwhile stays open.
+        /// </summary>
+        [Fact]
+        public void RegistrationTimerClosesTheWindowAndListsNewClients()
+        {
+            POSServer server = Server(DateTime.UtcNow, 10);
+            string tag = Guid.NewGuid().ToString("N");
+            server.AuthorizedClientServiceRepository.AuthorizeRemoteClient(NewClient(tag));
+            server.AuthorizedClientServiceRepository = new ReopenedRegister(server);
+            var program = new Program { RegistrationTimer = new Timer(s => { }, null, Timeout.Infinite, Timeout.Infinite) };
+            typeof(Program).GetField("m_Server", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(program, server);
+
+            string listed = ConsoleRun.Capture(() => program.RegistrationTimer_Callback(null));
+
+            Assert.Contains("CASHONE CLIENTS LIST (NEW)", listed);
+            Assert.Contains(" Y\tuser" + tag, listed);
+            Assert.Null(program.RegistrationTimer);
+            Assert.Equal(5, server.ClientTimeoutMinutes);
+        }
+
+        /// <summary>
         /// The registration window: after it closes a new client is kept unapproved and a repeated
         /// request changes nothing; the minute timer blocks it once its request is older than
         /// ClientTimeoutMinutes, not before; a request inside a new window approves and unblocks it.
