@@ -76,11 +76,10 @@ namespace DataAccess.Repositories.Inventory
 
             if (!string.IsNullOrEmpty(searchQuery.key))
             {
-                // A key that is not a Guid leaves transactionId null, matching sales without a
-                // sales transaction.
+                // A key that is not a Guid leaves transactionId null, matching no sale.
                 Guid? transactionId = null;
                 try { transactionId = Guid.Parse(searchQuery.key); } catch { }
-                filter = l => l.TransactionID == transactionId;
+                filter = l => transactionId != null && l.TransactionID == transactionId;
                 query = query.Where(filter);
             }
 

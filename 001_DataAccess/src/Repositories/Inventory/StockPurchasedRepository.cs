@@ -66,13 +66,13 @@ namespace DataAccess.Repositories.Inventory
                 try
                 {
                     // A key that is not a Guid leaves transactionId null, so the filter then
-                    // matches purchases whose StockID is null.
+                    // matches no purchase.
                     transactionId = Guid.Parse(searchQuery.key);
                 }
                 catch (Exception ex)
                 {
                 }
-                lride = l => l.StockID == transactionId;
+                lride = l => transactionId != null && l.StockID == transactionId;
                 query = query.Where(lride);
             }
 

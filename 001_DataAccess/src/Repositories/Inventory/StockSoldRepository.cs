@@ -49,9 +49,9 @@ namespace DataAccess.Repositories.Inventory
             {
                 Guid? transactionId = null;
                 // A key that is not a valid GUID leaves transactionId null, so the filter then
-                // matches only records whose StockID is null rather than being skipped.
+                // matches no record rather than being skipped.
                 try { transactionId = Guid.Parse(searchQuery.key); } catch {}
-                whereClauses = l => l.StockID == transactionId;
+                whereClauses = l => transactionId != null && l.StockID == transactionId;
                 query = query.Where(whereClauses);
             }
             if (!string.IsNullOrEmpty(searchQuery.keyword))
