@@ -40,10 +40,9 @@ namespace POSConsole
         {
             // Each server message gets a local timestamp prefix, e.g. "20240105 14:03:07 client
             // connected".
-            var r = string.Format("{0} {1}",
+            Console.WriteLine(string.Format("{0} {1}",
                                     DateTime.Now.ToString("yyyyMMdd HH:mm:ss"),
-                                    msg);
-            Console.WriteLine(r);
+                                    msg));
         }
 
         /// <summary>
@@ -184,14 +183,14 @@ namespace POSConsole
                     {
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // int.Parse throws on text that is not a number; the outer
                                     // catch reports it.
-                                    int minutes = int.Parse(pms[1]);
+                                    int minutes = int.Parse(parameters[1]);
                                     // Used when RegistrationTimeLimit is missing or not an
                                     // integer, because the empty catch below swallows the parse
                                     // failure.
@@ -256,14 +255,14 @@ namespace POSConsole
                     {
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // The id is passed through as text here. The other commands
                                     // parse it with Int64.Parse first.
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.Read(pms[1]);
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.Read(parameters[1]);
                                     m.PrintAction(authorizedClient, "INFORMATION");
                                 }
 
@@ -283,15 +282,15 @@ namespace POSConsole
                     {
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // AuthorizeClient gets false as its second argument and
                                     // UnAuthorizeClient gets true. These flags are passed as they
                                     // stand.
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.AuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(pms[1]) }, false);
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.AuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(parameters[1]) }, false);
                                     m.PrintAction(authorizedClient, "AUTHORIZED");
                                 }
 
@@ -311,12 +310,12 @@ namespace POSConsole
                     {
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.UnAuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(pms[1]) }, true);
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.UnAuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(parameters[1]) }, true);
                                     m.PrintAction(authorizedClient, "UNAUTHORIZED");
                                 }
 
@@ -336,12 +335,12 @@ namespace POSConsole
                     {
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.RemoveClient(Int64.Parse(pms[1]));
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.RemoveClient(Int64.Parse(parameters[1]));
                                     m.PrintAction(authorizedClient, "REMOVED");
                                 }
 
@@ -362,14 +361,14 @@ namespace POSConsole
                         //Set Password
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 3)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 3)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // Split(' ') means the password itself cannot contain spaces.
                                     // A null result is reported as a failure instead of throwing.
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetPassword(Int64.Parse(pms[1]),pms[2]);
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetPassword(Int64.Parse(parameters[1]),parameters[2]);
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "PASSWORD"));
@@ -401,12 +400,12 @@ namespace POSConsole
                         //Clear Password
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.ClearPassword(Int64.Parse(pms[1]));
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.ClearPassword(Int64.Parse(parameters[1]));
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "NOPASSWORD"));
@@ -438,16 +437,16 @@ namespace POSConsole
                         //Set Features by Role
                         try
                         {
-                            var pms = cmnd.Split(' ');
+                            var parameters = cmnd.Split(' ');
                             string feature = null;
                             // Stays true unless a configured role entry with a colon is found.
                             // This covers the empty role name, a missing setting and an unknown
                             // role alike.
                             bool hasException = true;
-                            if (pms.Length == 3)
+                            if (parameters.Length == 3)
                             {
                                 //check config name
-                                if (!string.IsNullOrEmpty(pms[2]))
+                                if (!string.IsNullOrEmpty(parameters[2]))
                                 {
                                     // Expected as comma-separated entries of the form
                                     // role:item;item. For "cashier:sale;refund" the feature string
@@ -455,23 +454,23 @@ namespace POSConsole
                                     var features = ConfigurationManager.AppSettings["FeatureCommands"];
                                     if (!string.IsNullOrEmpty(features))
                                     {
-                                        var membs = features.Split(',');
-                                        if (membs != null)
+                                        var entries = features.Split(',');
+                                        if (entries != null)
                                         {
-                                            foreach (var memb in membs)
+                                            foreach (var entry in entries)
                                             {
                                                 // This is a case-sensitive prefix match, and the
                                                 // first matching entry wins. A role name that is a
                                                 // prefix of an earlier entry's name selects that
                                                 // entry.
-                                                if (memb.StartsWith(pms[2]))
+                                                if (entry.StartsWith(parameters[2]))
                                                 {
                                                     //found
-                                                    if (memb.IndexOf(":") > 0)
+                                                    if (entry.IndexOf(":") > 0)
                                                     {
                                                         // Only the "role:" text is removed, leaving the item
                                                         // list.
-                                                        feature = memb.Replace(string.Format("{0}:", pms[2]), "");
+                                                        feature = entry.Replace(string.Format("{0}:", parameters[2]), "");
                                                         feature = feature.Replace(";", ",");
                                                         hasException = false;
                                                         break;
@@ -489,7 +488,7 @@ namespace POSConsole
                                 {
                                     if (m.Server.AuthorizedClientServiceRepository != null)
                                     {
-                                        var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(pms[1]), feature);
+                                        var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]), feature);
                                         Console.WriteLine("");
                                         Console.WriteLine("------------------------------");
                                         Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "FEATUREROLE"));
@@ -524,13 +523,13 @@ namespace POSConsole
                         //Set Features
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 2)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 2)
                             {
                                 //Clear the features settings
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(pms[1]),null);
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]),null);
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "FEATURE"));
@@ -547,14 +546,14 @@ namespace POSConsole
 
 
                             }
-                            else if (pms.Length == 3)
+                            else if (parameters.Length == 3)
                             {
                                 if (m.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // Spaces cannot appear in the argument because the command is
                                     // split on spaces, so underscores stand for spaces. For
                                     // example, "Sale_Mode" is stored as "Sale Mode".
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(pms[1]), pms[2].Replace("_"," "));
+                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]), parameters[2].Replace("_"," "));
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "FEATURE"));
@@ -588,23 +587,23 @@ namespace POSConsole
                         //update-database 4.5.5.1003
                         try
                         {
-                            var pms = cmnd.Split(' ');
-                            if (pms.Length == 1 || pms.Length == 2 || pms.Length == 3)
+                            var parameters = cmnd.Split(' ');
+                            if (parameters.Length == 1 || parameters.Length == 2 || parameters.Length == 3)
                             {
                                 int result = 0;
-                                if (pms.Length == 1)
+                                if (parameters.Length == 1)
                                 {
                                     // A null version and a null database are passed on to
                                     // ExecuteScript, whose handling decides what runs.
                                     result = m.UpdateDatabaseScript(null, null);
                                 }
-                                else if (pms.Length == 2)
+                                else if (parameters.Length == 2)
                                 {
-                                    result = m.UpdateDatabaseScript(pms[1], null);
+                                    result = m.UpdateDatabaseScript(parameters[1], null);
                                 }
-                                else if (pms.Length == 3)
+                                else if (parameters.Length == 3)
                                 {
-                                    result = m.UpdateDatabaseScript(pms[1], pms[2]);
+                                    result = m.UpdateDatabaseScript(parameters[1], parameters[2]);
                                 }
                                 Console.WriteLine("");
                                 Console.WriteLine("------------------------------");
@@ -870,8 +869,7 @@ namespace POSConsole
             Console.WriteLine("ID\tUSER");
             foreach (var a in list)
             {
-                string fmt = "{0} {1}{2}{3}{4}\t{5}\t{6}\t{7}\t{8}: {9}";
-                Console.WriteLine(fmt,
+                Console.WriteLine("{0} {1}{2}{3}{4}\t{5}\t{6}\t{7}\t{8}: {9}",
                     a.ClientID,
                     a.Approved.HasValue ? a.Approved.Value ? "Y" : "N" : "N",
                     a.Blocked.HasValue ? a.Blocked.Value ? "B" : "" : "",
@@ -923,8 +921,7 @@ namespace POSConsole
         /// <returns></returns>
         public int UpdateDatabaseScript(string versionCode, string database = null)
         {
-            DataAccess.Repositories.Database.UpdatesRepository updatesRepository = new DataAccess.Repositories.Database.UpdatesRepository();
-            return updatesRepository.ExecuteScript(versionCode, database);
+            return new DataAccess.Repositories.Database.UpdatesRepository().ExecuteScript(versionCode, database);
         }
     }
 }

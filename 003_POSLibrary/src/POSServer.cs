@@ -45,10 +45,10 @@ namespace POSLibrary
         {
             if (AuthorizedClientServiceRepository != null)
             {
-                int ClientTimeoutMinutes = int.Parse(ConfigurationManager.AppSettings["ClientTimeoutMinutes"]);
-                if (ClientTimeoutMinutes > 0)
+                int timeoutMinutes = int.Parse(ConfigurationManager.AppSettings["ClientTimeoutMinutes"]);
+                if (timeoutMinutes > 0)
                 {
-                    AuthorizedClientServiceRepository.BlockUnauthorized(block: true, minutes: ClientTimeoutMinutes);
+                    AuthorizedClientServiceRepository.BlockUnauthorized(block: true, minutes: timeoutMinutes);
                 }
             }
         }

@@ -89,8 +89,7 @@ namespace POSLibrary.Repositories
 
         public string GetOfficeSubscription(PrileTor.ICRUDS.SearchInput searchInput)
         {
-            var siteType = ConfigurationManager.AppSettings["SiteType"];
-            return siteType;
+            return ConfigurationManager.AppSettings["SiteType"];
         }
 
         public string GetConfiguredTaxRates()
