@@ -44,7 +44,7 @@ namespace DataAccess
                     m_TcpBinding = new NetTcpBinding(SecurityMode.None, false);
                 }
 
-                m_TcpBinding.MaxReceivedMessageSize = 2147483647;
+                m_TcpBinding.MaxReceivedMessageSize = int.MaxValue;
                 m_TcpBinding.TransferMode = TransferMode.Streamed;
             }
             return m_TcpBinding;
@@ -55,16 +55,14 @@ namespace DataAccess
         /// </summary>
         public static ChannelFactory<IWCFServiceAsync<T>> GetTCPChannelAsyncFactory(string address)
         {
-            var ad = new EndpointAddress(address);
-            var cf = new ChannelFactory<IWCFServiceAsync<T>>(GetTCPBinding(),
-                ad);
+            var channelFactory = new ChannelFactory<IWCFServiceAsync<T>>(GetTCPBinding(),
+                new EndpointAddress(address));
 
 
-            foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
+            foreach (OperationDescription op in channelFactory.Endpoint.Contract.Operations)
             {
                 var dataContractBehavior =
-                    op.Behaviors.Find<DataContractSerializerOperationBehavior>()
-                    as DataContractSerializerOperationBehavior;
+                    op.Behaviors.Find<DataContractSerializerOperationBehavior>();
 
                 if (dataContractBehavior != null)
                 {
@@ -72,7 +70,7 @@ namespace DataAccess
                 }
             }
 
-            return cf;
+            return channelFactory;
         }
 
         /// <summary>
@@ -80,16 +78,14 @@ namespace DataAccess
         /// </summary>
         public static ChannelFactory<IWCFService<T>> GetTCPChannelFactory(string address)
         {
-            var ad = new EndpointAddress(address);
-            var cf = new ChannelFactory<IWCFService<T>>(GetTCPBinding(),
-                ad);
+            var channelFactory = new ChannelFactory<IWCFService<T>>(GetTCPBinding(),
+                new EndpointAddress(address));
 
 
-            foreach (OperationDescription op in cf.Endpoint.Contract.Operations)
+            foreach (OperationDescription op in channelFactory.Endpoint.Contract.Operations)
             {
                 var dataContractBehavior =
-                    op.Behaviors.Find<DataContractSerializerOperationBehavior>()
-                    as DataContractSerializerOperationBehavior;
+                    op.Behaviors.Find<DataContractSerializerOperationBehavior>();
 
                 if (dataContractBehavior != null)
                 {
@@ -97,7 +93,7 @@ namespace DataAccess
                 }
             }
 
-            return cf;
+            return channelFactory;
         }
     }
 }

@@ -20,10 +20,10 @@ namespace DataAccess
         /// <summary>
         /// Converts to datetime.
         /// </summary>
-        public static DateTime ConvertToDateTime(object data, DateTime optedValue)
+        public static DateTime ConvertToDateTime(object data, DateTime defaultValue)
         {
             if (data == DBNull.Value)
-                return optedValue;
+                return defaultValue;
             return Convert.ToDateTime(data);
         }
 
@@ -40,10 +40,10 @@ namespace DataAccess
         /// <summary>
         /// Converts to int.
         /// </summary>
-        public static int ConvertToInt32(object data, int optedValue)
+        public static int ConvertToInt32(object data, int defaultValue)
         {
             if (data == DBNull.Value)
-                return optedValue;
+                return defaultValue;
             return Convert.ToInt32(data);
         }
 
@@ -60,10 +60,10 @@ namespace DataAccess
         /// <summary>
         /// Converts to long.
         /// </summary>
-        public static long ConvertToInt64(object data, long optedValue)
+        public static long ConvertToInt64(object data, long defaultValue)
         {
             if (data == DBNull.Value)
-                return optedValue;
+                return defaultValue;
             return Convert.ToInt64(data);
         }
 
@@ -80,10 +80,10 @@ namespace DataAccess
         /// <summary>
         /// Converts to decimal.
         /// </summary>
-        public static decimal ConvertToDecimal(object data, decimal optedValue)
+        public static decimal ConvertToDecimal(object data, decimal defaultValue)
         {
             if (data == DBNull.Value)
-                return optedValue;
+                return defaultValue;
             return Convert.ToDecimal(data);
         }
 
@@ -100,10 +100,10 @@ namespace DataAccess
         /// <summary>
         /// Converts to bool.
         /// </summary>
-        public static bool ConvertToBoolean(object data, bool optedValue)
+        public static bool ConvertToBoolean(object data, bool defaultValue)
         {
             if (data == DBNull.Value)
-                return optedValue;
+                return defaultValue;
             return Convert.ToBoolean(data);
         }
     }

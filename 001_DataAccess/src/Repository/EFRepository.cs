@@ -69,11 +69,11 @@ namespace DataAccess.Repository
 
                 if (!string.IsNullOrEmpty(fullUserName))
                 {
-                    var pierces = fullUserName.Split(new string[] { "\\" }, StringSplitOptions.None);
+                    var pieces = fullUserName.Split(new string[] { "\\" }, StringSplitOptions.None);
 
-                    if (pierces.Length == 2)
+                    if (pieces.Length == 2)
                     {
-                        userName = pierces[1];
+                        userName = pieces[1];
                     }
                 }
                 else

@@ -88,11 +88,11 @@ namespace DataAccess.Repositories.Inventory
                         }
                     }
 
-                    SearchField oprField = searchQuery.options.Where(l => l.field == "openr").SingleOrDefault();
-                    if (oprField != null)
+                    SearchField openrField = searchQuery.options.Where(l => l.field == "openr").SingleOrDefault();
+                    if (openrField != null)
                     {
                         // Any value other than "true" leaves the approval-time filter off.
-                        if (oprField.value.Equals("true", StringComparison.OrdinalIgnoreCase))
+                        if (openrField.value.Equals("true", StringComparison.OrdinalIgnoreCase))
                         {
                             query = query.Where(l => l.ApprovalTime >= searchQuery.starttime);
                         }
@@ -299,15 +299,15 @@ namespace DataAccess.Repositories.Inventory
                 string query = string.Format(@"UPDATE AuthorizedClient SET Blocked = @Blocked WHERE GETUTCDATE() > DATEADD(mi, @RequestMinutes, RequestTime) AND Approved = 0 AND (Blocked = 0 OR Blocked IS NULL);");
 
                 
-                int x = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("data source");
-                int y = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("App=");
+                int dataSourceIndex = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("data source");
+                int appIndex = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("App=");
 
 
 
                 // This keeps the text of the configured connection string from "data source" up to
                 // "App=". Both must be present, in that case and order, or Substring throws. The
                 // SQL runs outside the EF context; Update reloads a tracked client before writing.
-                string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(x, y - x);
+                string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(dataSourceIndex, appIndex - dataSourceIndex);
                 con = new SqlConnection(sqlconString);
 
                 SqlCommand cmd = new SqlCommand(query, con);
@@ -320,9 +320,7 @@ namespace DataAccess.Repositories.Inventory
                 con.Open();
                 if (con.State == ConnectionState.Open)
                 {
-                    int rs = cmd.ExecuteNonQuery();
-
-                    return rs;
+                    return cmd.ExecuteNonQuery();
                 }
                 return 0;
             }
@@ -353,12 +351,12 @@ namespace DataAccess.Repositories.Inventory
                 string query = string.Format(@"UPDATE AuthorizedClient SET Approved = @Approved, Blocked = @Blocked;");
 
                 
-                int x = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("data source");
-                int y = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("App=");
+                int dataSourceIndex = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("data source");
+                int appIndex = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("App=");
 
 
 
-                string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(x, y - x);
+                string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(dataSourceIndex, appIndex - dataSourceIndex);
                 con = new SqlConnection(sqlconString);
 
                 SqlCommand cmd = new SqlCommand(query, con);
@@ -370,9 +368,7 @@ namespace DataAccess.Repositories.Inventory
                 con.Open();
                 if (con.State == ConnectionState.Open)
                 {
-                    int rs = cmd.ExecuteNonQuery();
-
-                    return rs;
+                    return cmd.ExecuteNonQuery();
                 }
                 return 0;
             }
@@ -403,12 +399,12 @@ namespace DataAccess.Repositories.Inventory
                 string query = string.Format(@"UPDATE AuthorizedClient SET Approved = @Approved, Blocked = @Blocked;");
 
 
-                int x = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("data source");
-                int y = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("App=");
+                int dataSourceIndex = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("data source");
+                int appIndex = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.IndexOf("App=");
 
 
 
-                string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(x, y - x);
+                string sqlconString = ConfigurationManager.ConnectionStrings["POSEntities"].ConnectionString.Substring(dataSourceIndex, appIndex - dataSourceIndex);
                 con = new SqlConnection(sqlconString);
 
                 SqlCommand cmd = new SqlCommand(query, con);
@@ -420,9 +416,7 @@ namespace DataAccess.Repositories.Inventory
                 con.Open();
                 if (con.State == ConnectionState.Open)
                 {
-                    int rs = cmd.ExecuteNonQuery();
-
-                    return rs;
+                    return cmd.ExecuteNonQuery();
                 }
                 return 0;
             }

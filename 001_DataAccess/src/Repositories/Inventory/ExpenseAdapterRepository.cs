@@ -62,7 +62,7 @@ namespace DataAccess.Repositories.Inventory
             IDataAccess.Models.ExpenseType expenseType = new IDataAccess.Models.ExpenseType();
             if (contentObject.Place != null)
             {
-                IDataAccess.Models.AdapterType.Place input =( IDataAccess.Models.AdapterType.Place)contentObject.Place;
+                IDataAccess.Models.AdapterType.Place input = contentObject.Place;
                 place.UID = input.UID;
                 place.Name = input.Name;
                 place.Description = input.Description;
@@ -70,7 +70,7 @@ namespace DataAccess.Repositories.Inventory
             }
             if (contentObject.ExpenseType != null)
             {
-                IDataAccess.Models.AdapterType.ExpenseType input = (IDataAccess.Models.AdapterType.ExpenseType)(contentObject.ExpenseType);
+                IDataAccess.Models.AdapterType.ExpenseType input = contentObject.ExpenseType;
                 expenseType.UID = input.UID;
                 expenseType.Name = input.Name;
                 expenseType.Description = input.Description;
@@ -96,85 +96,85 @@ namespace DataAccess.Repositories.Inventory
         {
             if (list == null)
                 return null;
-            List<AdapterType.Expense> colors = new List<AdapterType.Expense>();
-            foreach (Expense color in list)
+            List<AdapterType.Expense> expenses = new List<AdapterType.Expense>();
+            foreach (Expense expense in list)
             {
                AdapterType.Place place = new AdapterType.Place();
                AdapterType.ExpenseType expenseType = new AdapterType.ExpenseType();
-                if (color.Place != null)
+                if (expense.Place != null)
                 {
-                    place.UID = color.Place.UID;
-                    place.Name = color.Place.Name;
-                    place.Description = color.Place.Description;
-                    place.RowVersion = color.Place.RowVersion;
+                    place.UID = expense.Place.UID;
+                    place.Name = expense.Place.Name;
+                    place.Description = expense.Place.Description;
+                    place.RowVersion = expense.Place.RowVersion;
                 }
-                if (color.ExpenseType != null)
+                if (expense.ExpenseType != null)
                 {
-                    expenseType.UID = color.ExpenseType.UID;
-                    expenseType.Name = color.ExpenseType.Name;
-                    expenseType.Description = color.ExpenseType.Description;
-                    expenseType.RowVersion = color.ExpenseType.RowVersion;
+                    expenseType.UID = expense.ExpenseType.UID;
+                    expenseType.Name = expense.ExpenseType.Name;
+                    expenseType.Description = expense.ExpenseType.Description;
+                    expenseType.RowVersion = expense.ExpenseType.RowVersion;
                 }
-                colors.Add(new AdapterType.Expense
+                expenses.Add(new AdapterType.Expense
                 {
-                    UID = color.UID,
-                    Amount = color.Amount,
-                    RemainingAmount = color.RemainingAmount,
-                    Description = color.Description,
-                    ExpenseID = color.ExpenseID,
-                    ExpenseTime = color.ExpenseTime,
-                    IncomeTax = color.IncomeTax,
-                    PlaceID = color.PlaceID,
-                    SalesTax = color.SalesTax,
+                    UID = expense.UID,
+                    Amount = expense.Amount,
+                    RemainingAmount = expense.RemainingAmount,
+                    Description = expense.Description,
+                    ExpenseID = expense.ExpenseID,
+                    ExpenseTime = expense.ExpenseTime,
+                    IncomeTax = expense.IncomeTax,
+                    PlaceID = expense.PlaceID,
+                    SalesTax = expense.SalesTax,
                     Place = place,
                     ExpenseType = expenseType,
-                    RowVersion = color.RowVersion
+                    RowVersion = expense.RowVersion
                 });
             }
-            return colors;
+            return expenses;
         }
         protected override List<Expense> GetEFList(List<AdapterType.Expense> list)
         {
             if (list == null)
                 return null;
-            List<Expense> colors = new List<Expense>();
-            foreach (AdapterType.Expense color in list)
+            List<Expense> expenses = new List<Expense>();
+            foreach (AdapterType.Expense expense in list)
             {
                 IDataAccess.Models.Place place = new IDataAccess.Models.Place();
                 IDataAccess.Models.ExpenseType expenseType = new IDataAccess.Models.ExpenseType();
-                if (color.Place != null)
+                if (expense.Place != null)
                 {
-                    IDataAccess.Models.AdapterType.Place input = (IDataAccess.Models.AdapterType.Place)(color.Place);
+                    IDataAccess.Models.AdapterType.Place input = expense.Place;
                     place.UID = input.UID;
                     place.Name = input.Name;
                     place.Description = input.Description;
                     place.RowVersion = input.RowVersion;
                 }
-                if (color.ExpenseType != null)
+                if (expense.ExpenseType != null)
                 {
-                    IDataAccess.Models.AdapterType.ExpenseType input = (IDataAccess.Models.AdapterType.ExpenseType)(color.ExpenseType);
+                    IDataAccess.Models.AdapterType.ExpenseType input = expense.ExpenseType;
                     expenseType.UID = input.UID;
                     expenseType.Name = input.Name;
                     expenseType.Description = input.Description;
                     expenseType.RowVersion = input.RowVersion;
                 }
-                colors.Add(new Expense
+                expenses.Add(new Expense
                 {
-                    UID = color.UID,
-                    Amount = color.Amount,
-                    RemainingAmount = color.RemainingAmount,
-                    Description = color.Description,
-                    ExpenseID = color.ExpenseID,
-                    ExpenseTime = color.ExpenseTime,
-                    IncomeTax = color.IncomeTax,
-                    PlaceID = color.PlaceID,
-                    SalesTax = color.SalesTax,
+                    UID = expense.UID,
+                    Amount = expense.Amount,
+                    RemainingAmount = expense.RemainingAmount,
+                    Description = expense.Description,
+                    ExpenseID = expense.ExpenseID,
+                    ExpenseTime = expense.ExpenseTime,
+                    IncomeTax = expense.IncomeTax,
+                    PlaceID = expense.PlaceID,
+                    SalesTax = expense.SalesTax,
                     Place = place,
                     ExpenseType = expenseType,
-                    RowVersion = color.RowVersion
+                    RowVersion = expense.RowVersion
                 });
             }
-            return colors;
+            return expenses;
         }
     }
 
@@ -225,20 +225,20 @@ namespace DataAccess.Repositories.Inventory
                 {
                     if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString))
                     {
-                        AuthorizedClient role = null;
+                        AuthorizedClient client = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
                             using (POSEntities db = new POSEntities())
                             {
-                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                                client = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
                             }
                         }
-                        if (role!=null) 
+                        if (client!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
+                        if ((client.Override.HasValue ? client.Override.Value : false) && string.Equals(client.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
-                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
+                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, client.Password);
                             m_EntityRepository = new CompanyRepository(entities, "", false);
                             ((CompanyRepository)m_EntityRepository).SetAuthenticationStatus(true);
                             return 1;
@@ -292,20 +292,20 @@ namespace DataAccess.Repositories.Inventory
                 {
                     if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString))
                     {
-                        AuthorizedClient role = null;
+                        AuthorizedClient client = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
                             using (POSEntities db = new POSEntities())
                             {
-                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                                client = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
                             }
                         }
-                        if (role!=null) 
+                        if (client!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
+                        if ((client.Override.HasValue ? client.Override.Value : false) && string.Equals(client.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
-                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
+                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, client.Password);
                             m_EntityRepository = new ExpenseRepository(entities, "ExpenseType,Place", false);
                             ((ExpenseRepository)m_EntityRepository).SetAuthenticationStatus(true);
                             return 1;
@@ -343,7 +343,7 @@ namespace DataAccess.Repositories.Inventory
         }
         public override object MethodSearchObject(PrileTor.ICRUDS.SearchInput inputObject, string target)
         {
-            System.String sessid = OperationContext.Current.SessionId;// for a particular sesiion
+            System.String sessid = OperationContext.Current.SessionId;// for a particular session
             if (target.Equals("Authenticate", System.StringComparison.OrdinalIgnoreCase))
             {
                 return AuthenticateRepository(inputObject);
@@ -359,20 +359,20 @@ namespace DataAccess.Repositories.Inventory
                 {
                     if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString))
                     {
-                        AuthorizedClient role = null;
+                        AuthorizedClient client = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
                             using (POSEntities db = new POSEntities())
                             {
-                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                                client = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
                             }
                         }
-                        if (role!=null) 
+                        if (client!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
+                        if ((client.Override.HasValue ? client.Override.Value : false) && string.Equals(client.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
-                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
+                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, client.Password);
                             m_EntityRepository = new ProductRepository(entities, "", false);
                             ((ProductRepository)m_EntityRepository).SetAuthenticationStatus(true);
                             return 1;
@@ -424,7 +424,7 @@ namespace DataAccess.Repositories.Inventory
         }
         public override object MethodSearchObject(PrileTor.ICRUDS.SearchInput inputObject, string target)
         {
-            System.String sessid = OperationContext.Current.SessionId;// for a particular sesiion
+            System.String sessid = OperationContext.Current.SessionId;// for a particular session
             if (target.Equals("Authenticate", System.StringComparison.OrdinalIgnoreCase))
             {
                 return AuthenticateRepository(inputObject);
@@ -440,20 +440,20 @@ namespace DataAccess.Repositories.Inventory
                 {
                     if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString))
                     {
-                        AuthorizedClient role = null;
+                        AuthorizedClient client = null;
                         if (!string.IsNullOrEmpty(searchInput.key))
                         {
                             using (POSEntities db = new POSEntities())
                             {
-                                role = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+                                client = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, System.StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
                             }
                         }
-                        if (role!=null) 
+                        if (client!=null) 
                         { 
-                        if ((role.Override.HasValue ? role.Override.Value : false) && string.Equals(role.Password, searchInput.keyword))
+                        if ((client.Override.HasValue ? client.Override.Value : false) && string.Equals(client.Password, searchInput.keyword))
                         {
                             POSEntities entities = new POSEntities();
-                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, role.Password);
+                            entities.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, client.Password);
                             m_EntityRepository = new SalesTransactionRepository(entities, "read:SalesPayments,StockSolds", false);
                             ((SalesTransactionRepository)m_EntityRepository).SetAuthenticationStatus(true);
                             return 1;

@@ -123,49 +123,49 @@ namespace DataAccess.Repositories.Inventory
             if (list == null)
                 return null;
 
-            System.Collections.Generic.List<IDataAccess.Models.AdapterType.Product> l = new System.Collections.Generic.List<IDataAccess.Models.AdapterType.Product>();
+            System.Collections.Generic.List<IDataAccess.Models.AdapterType.Product> products = new System.Collections.Generic.List<IDataAccess.Models.AdapterType.Product>();
 
             // A null element is not skipped, and reading its members throws, so every element must
             // be present.
-            foreach (var gr in list)
+            foreach (var product in list)
             {
                 // Same thirty fields as GetAdapterEntity; keep the two in step.
-                l.Add(new IDataAccess.Models.AdapterType.Product()
+                products.Add(new IDataAccess.Models.AdapterType.Product()
                           {
-                              UID = gr.UID, 
-                              Name = gr.Name, 
-                              SecondTitle = gr.SecondTitle, 
-                              Discount = gr.Discount, 
-                              PublishedPrice = gr.PublishedPrice, 
-                              PurchaseCost = gr.PurchaseCost, 
-                              Reference = gr.Reference, 
-                              Description = gr.Description, 
-                              Category = gr.Category, 
-                              Manufacturer = gr.Manufacturer, 
-                              Code = gr.Code, 
-                              Color = gr.Color, 
-                              Picture = gr.Picture, 
-                              SalesPrice = gr.SalesPrice, 
-                              Commission = gr.Commission, 
-                              IncomeTax = gr.IncomeTax, 
-                              SalesTax = gr.SalesTax, 
-                              StockLevel = gr.StockLevel, 
-                              UserID = gr.UserID, 
-                              AvailableQuantity = gr.AvailableQuantity, 
-                              AvailableOpenQuantity = gr.AvailableOpenQuantity, 
-                              PlaceName = gr.PlaceName, 
-                              ProductName = gr.ProductName, 
-                              Published = gr.Published, 
-                              Top = gr.Top, 
-                              Favourite = gr.Favourite, 
-                              RowVersion = gr.RowVersion, 
-                              SalesTaxRate = gr.SalesTaxRate, 
-                              IncomeTaxRate = gr.IncomeTaxRate, 
-                              FurtherTax = gr.FurtherTax
+                              UID = product.UID, 
+                              Name = product.Name, 
+                              SecondTitle = product.SecondTitle, 
+                              Discount = product.Discount, 
+                              PublishedPrice = product.PublishedPrice, 
+                              PurchaseCost = product.PurchaseCost, 
+                              Reference = product.Reference, 
+                              Description = product.Description, 
+                              Category = product.Category, 
+                              Manufacturer = product.Manufacturer, 
+                              Code = product.Code, 
+                              Color = product.Color, 
+                              Picture = product.Picture, 
+                              SalesPrice = product.SalesPrice, 
+                              Commission = product.Commission, 
+                              IncomeTax = product.IncomeTax, 
+                              SalesTax = product.SalesTax, 
+                              StockLevel = product.StockLevel, 
+                              UserID = product.UserID, 
+                              AvailableQuantity = product.AvailableQuantity, 
+                              AvailableOpenQuantity = product.AvailableOpenQuantity, 
+                              PlaceName = product.PlaceName, 
+                              ProductName = product.ProductName, 
+                              Published = product.Published, 
+                              Top = product.Top, 
+                              Favourite = product.Favourite, 
+                              RowVersion = product.RowVersion, 
+                              SalesTaxRate = product.SalesTaxRate, 
+                              IncomeTaxRate = product.IncomeTaxRate, 
+                              FurtherTax = product.FurtherTax
                           });
             }
 
-            return l;
+            return products;
         }
 
         /// <summary>
@@ -179,48 +179,48 @@ namespace DataAccess.Repositories.Inventory
             if (list == null)
                 return null;
 
-            System.Collections.Generic.List<IDataAccess.Models.Product> l = new System.Collections.Generic.List<IDataAccess.Models.Product>();
+            System.Collections.Generic.List<IDataAccess.Models.Product> products = new System.Collections.Generic.List<IDataAccess.Models.Product>();
 
             // A null element is not skipped, and reading its members throws.
-            foreach (var gr in list)
+            foreach (var product in list)
             {
                 // Same thirty fields as GetEFEntity, RowVersion included; keep the two in step.
-                l.Add(new IDataAccess.Models.Product()
+                products.Add(new IDataAccess.Models.Product()
                           {
-                              UID = gr.UID, 
-                              Name = gr.Name, 
-                              SecondTitle = gr.SecondTitle, 
-                              Discount = gr.Discount, 
-                              PublishedPrice = gr.PublishedPrice, 
-                              PurchaseCost = gr.PurchaseCost, 
-                              Reference = gr.Reference, 
-                              Description = gr.Description, 
-                              Category = gr.Category, 
-                              Manufacturer = gr.Manufacturer, 
-                              Code = gr.Code, 
-                              Color = gr.Color, 
-                              Picture = gr.Picture, 
-                              SalesPrice = gr.SalesPrice, 
-                              Commission = gr.Commission, 
-                              IncomeTax = gr.IncomeTax, 
-                              SalesTax = gr.SalesTax, 
-                              StockLevel = gr.StockLevel, 
-                              UserID = gr.UserID, 
-                              AvailableQuantity = gr.AvailableQuantity, 
-                              AvailableOpenQuantity = gr.AvailableOpenQuantity, 
-                              PlaceName = gr.PlaceName, 
-                              ProductName = gr.ProductName, 
-                              Published = gr.Published, 
-                              Top = gr.Top, 
-                              Favourite = gr.Favourite, 
-                              RowVersion = gr.RowVersion, 
-                              SalesTaxRate = gr.SalesTaxRate, 
-                              IncomeTaxRate = gr.IncomeTaxRate, 
-                              FurtherTax = gr.FurtherTax
+                              UID = product.UID, 
+                              Name = product.Name, 
+                              SecondTitle = product.SecondTitle, 
+                              Discount = product.Discount, 
+                              PublishedPrice = product.PublishedPrice, 
+                              PurchaseCost = product.PurchaseCost, 
+                              Reference = product.Reference, 
+                              Description = product.Description, 
+                              Category = product.Category, 
+                              Manufacturer = product.Manufacturer, 
+                              Code = product.Code, 
+                              Color = product.Color, 
+                              Picture = product.Picture, 
+                              SalesPrice = product.SalesPrice, 
+                              Commission = product.Commission, 
+                              IncomeTax = product.IncomeTax, 
+                              SalesTax = product.SalesTax, 
+                              StockLevel = product.StockLevel, 
+                              UserID = product.UserID, 
+                              AvailableQuantity = product.AvailableQuantity, 
+                              AvailableOpenQuantity = product.AvailableOpenQuantity, 
+                              PlaceName = product.PlaceName, 
+                              ProductName = product.ProductName, 
+                              Published = product.Published, 
+                              Top = product.Top, 
+                              Favourite = product.Favourite, 
+                              RowVersion = product.RowVersion, 
+                              SalesTaxRate = product.SalesTaxRate, 
+                              IncomeTaxRate = product.IncomeTaxRate, 
+                              FurtherTax = product.FurtherTax
                           });
             }
 
-            return l;
+            return products;
         }
     }
 }

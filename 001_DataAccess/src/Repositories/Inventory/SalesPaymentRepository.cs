@@ -40,7 +40,7 @@ namespace DataAccess.Repositories.Inventory
         }
 
         ///<summary>
-        /// Overide to convert string key to typed key such as Guid or int
+        /// Override to convert string key to typed key such as Guid or int
         ///</summary>
         ///<param name="key">Content object key</param>
         ///<returns>typed key</returns>

@@ -36,18 +36,18 @@ namespace DataAccess.Repositories.Inventory {
 						if (System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"] != null) {
 						
 						if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString)) {
-							IDataAccess.Models.AuthorizedClient base_client = null;
+							IDataAccess.Models.AuthorizedClient authClient = null;
 							
 										  if (!string.IsNullOrEmpty(searchInput.key)) {
 											  using (POSEntities db = new POSEntities()) {
-												  base_client = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
+												  authClient = db.AuthorizedClients.Where(l => l.Username.Equals(searchInput.key, StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
 											  }
 										  }
 									   
-							if (base_client != null) {
-								if ((base_client.Override ?? false) && string.Equals(base_client.Password, searchInput.keyword)) {
+							if (authClient != null) {
+								if ((authClient.Override ?? false) && string.Equals(authClient.Password, searchInput.keyword)) {
 								  POSEntities pos_entity = new POSEntities();
-								  pos_entity.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, base_client.Password);
+								  pos_entity.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, authClient.Password);
 								  m_EntityRepository = new StockTransactionRepository(pos_entity, "read:StockPurchaseds,StockPayments", false);
 								  ((StockTransactionRepository)m_EntityRepository).SetAuthenticationStatus(true);
 								  

@@ -41,17 +41,17 @@ namespace DataAccess.Repositories.Inventory {
             Expression<Func<StockBatch, bool>> predicate = null;
 			if (searchQuery != null) {
 				if (searchQuery.keys != null) {
-				   var query_key = (searchQuery.keys as System.Collections.Generic.List<SearchField>).Where(l => l.field == "ExpiredStock").SingleOrDefault();
-				   if (query_key != null) {
-					 if (query_key.value.Equals("yes", StringComparison.OrdinalIgnoreCase)) {
+				   var searchField = searchQuery.keys.Where(l => l.field == "ExpiredStock").SingleOrDefault();
+				   if (searchField != null) {
+					 if (searchField.value.Equals("yes", StringComparison.OrdinalIgnoreCase)) {
 						 predicate = l => l.BatchEndDate < DateTime.UtcNow;
                          query = query.Where(predicate);
 					 }
 				   }
 				   
-				   query_key = (searchQuery.keys as System.Collections.Generic.List<SearchField>).Where(l => l.field == "ReportedStock").SingleOrDefault();
-				   if (query_key != null) {
-					 if (query_key.value.Equals("no", StringComparison.OrdinalIgnoreCase)) {
+				   searchField = searchQuery.keys.Where(l => l.field == "ReportedStock").SingleOrDefault();
+				   if (searchField != null) {
+					 if (searchField.value.Equals("no", StringComparison.OrdinalIgnoreCase)) {
 						 predicate = l => l.BatchAlertReported == false;
                          query = query.Where(predicate);
 					 }

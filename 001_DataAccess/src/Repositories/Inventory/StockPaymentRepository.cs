@@ -43,7 +43,7 @@ namespace DataAccess.Repositories.Inventory
 
         protected override IQueryable<StockPayment> QueryRecords(IQueryable<StockPayment> query, SearchInput searchQuery = null)
         {
-            Expression<Func<StockPayment, bool>> lride = null;
+            Expression<Func<StockPayment, bool>> filter = null;
 
             // searchQuery is dereferenced without a null check, so callers must always pass one
             // here.
@@ -59,31 +59,30 @@ namespace DataAccess.Repositories.Inventory
                 catch (Exception ex)
                 {
                 }
-                lride = l => l.TransactionID == transactionId;
-                query = query.Where(lride);
+                filter = l => l.TransactionID == transactionId;
+                query = query.Where(filter);
             }
 
-            var sfc = query;
-            return sfc;
+            return query;
         }
 
         protected override IOrderedQueryable<StockPayment> SortRecords(IQueryable<StockPayment> query, SearchInput searchQuery = null)
         {
-            IOrderedQueryable<StockPayment> sfc = null;
+            IOrderedQueryable<StockPayment> orderedQuery = null;
             // A null searchQuery yields a null ordering rather than an unsorted query.
             if (searchQuery != null)
             {
                 if (searchQuery.descend != null && searchQuery.descend.Value)
                 {
-                    sfc = query.OrderByDescending(l => l.PaymentTime);
+                    orderedQuery = query.OrderByDescending(l => l.PaymentTime);
                 }
                 else
                 {
-                    sfc = query.OrderBy(l => l.PaymentTime);
+                    orderedQuery = query.OrderBy(l => l.PaymentTime);
                 }
             }
 
-            return sfc;
+            return orderedQuery;
         }
     }
 }

@@ -43,21 +43,20 @@ namespace DataAccess.Repositories.Inventory
 
         protected override IQueryable<StockPurchased> QueryRecords(IQueryable<StockPurchased> query, SearchInput searchQuery = null)
         {
-            Expression<Func<StockPurchased, bool>> lride = null;
+            Expression<Func<StockPurchased, bool>> filter = null;
 
             // searchQuery is dereferenced without a null check, so callers must always pass one
             // here.
-            var starttime = searchQuery.starttime;
             // Both bounds must be present and on or after 1800-01-01, or no date filter applies at
             // all.
-            if (starttime.HasValue && starttime.Value >= new DateTime(1800, 1, 1) && searchQuery.endtime.HasValue && searchQuery.endtime.Value >= new DateTime(1800, 1, 1))
+            if (searchQuery.starttime.HasValue && searchQuery.starttime.Value >= new DateTime(1800, 1, 1) && searchQuery.endtime.HasValue && searchQuery.endtime.Value >= new DateTime(1800, 1, 1))
             {
                 var startTime = searchQuery.starttime.Value.ToUniversalTime();
                 var endTime = searchQuery.endtime.Value.ToUniversalTime();
                 // The range is half-open: StockTime equal to the end is excluded, so one day runs
                 // from midnight to the next midnight.
-                lride = l => l.StockTime >= startTime && l.StockTime < endTime;
-                query = query.Where(lride);
+                filter = l => l.StockTime >= startTime && l.StockTime < endTime;
+                query = query.Where(filter);
             }
 
             if (!string.IsNullOrEmpty(searchQuery.key))
@@ -72,8 +71,8 @@ namespace DataAccess.Repositories.Inventory
                 catch (Exception ex)
                 {
                 }
-                lride = l => transactionId != null && l.StockID == transactionId;
-                query = query.Where(lride);
+                filter = l => transactionId != null && l.StockID == transactionId;
+                query = query.Where(filter);
             }
 
             if (!string.IsNullOrEmpty(searchQuery.keyword))
@@ -82,24 +81,23 @@ namespace DataAccess.Repositories.Inventory
                 // load.
                 if (relatedObjects.Contains("Product"))
                 {
-                    lride = l => l.Product.Code.Contains(searchQuery.keyword) || l.Product.SecondTitle.Contains(searchQuery.keyword) || l.ProductName.Contains(searchQuery.keyword) || l.PlaceName.Contains(searchQuery.keyword) || l.Description.Contains(searchQuery.keyword) || l.PurchaseID.Contains(searchQuery.keyword) || l.LegalID.Contains(searchQuery.keyword);
-                    query = query.Where(lride);
+                    filter = l => l.Product.Code.Contains(searchQuery.keyword) || l.Product.SecondTitle.Contains(searchQuery.keyword) || l.ProductName.Contains(searchQuery.keyword) || l.PlaceName.Contains(searchQuery.keyword) || l.Description.Contains(searchQuery.keyword) || l.PurchaseID.Contains(searchQuery.keyword) || l.LegalID.Contains(searchQuery.keyword);
+                    query = query.Where(filter);
                 }
                 else
                 {
-                    lride = l => l.ProductName.Contains(searchQuery.keyword) || l.PlaceName.Contains(searchQuery.keyword) || l.Description.Contains(searchQuery.keyword) || l.PurchaseID.Contains(searchQuery.keyword) || l.LegalID.Contains(searchQuery.keyword);
-                    query = query.Where(lride);
+                    filter = l => l.ProductName.Contains(searchQuery.keyword) || l.PlaceName.Contains(searchQuery.keyword) || l.Description.Contains(searchQuery.keyword) || l.PurchaseID.Contains(searchQuery.keyword) || l.LegalID.Contains(searchQuery.keyword);
+                    query = query.Where(filter);
                 }
             }
 
 
-            var sfc = query;
-            return sfc;
+            return query;
         }
 
         protected override IOrderedQueryable<StockPurchased> SortRecords(IQueryable<StockPurchased> query, SearchInput searchQuery = null)
         {
-            IOrderedQueryable<StockPurchased> sfc = null;
+            IOrderedQueryable<StockPurchased> orderedQuery = null;
 
             if (searchQuery != null)
             {
@@ -107,15 +105,15 @@ namespace DataAccess.Repositories.Inventory
                 {
                     // PurchaseID and then LegalID break ties between purchases with the same
                     // StockTime.
-                    sfc = query.OrderByDescending(l => l.StockTime).ThenBy(l => l.PurchaseID).ThenBy(l => l.LegalID);
+                    orderedQuery = query.OrderByDescending(l => l.StockTime).ThenBy(l => l.PurchaseID).ThenBy(l => l.LegalID);
                 }
                 else
                 {
-                    sfc = query.OrderBy(l => l.StockTime).ThenBy(l => l.PurchaseID).ThenBy(l => l.LegalID);
+                    orderedQuery = query.OrderBy(l => l.StockTime).ThenBy(l => l.PurchaseID).ThenBy(l => l.LegalID);
                 }
             }
 
-            return sfc;
+            return orderedQuery;
         }
 
 

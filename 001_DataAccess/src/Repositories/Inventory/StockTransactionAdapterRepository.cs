@@ -58,10 +58,10 @@ namespace DataAccess.Repositories.Inventory
             // The purchased items are read straight from the entity with no null guard, so this
             // relies on the entity collection being set, even when it is empty. An empty
             // collection gives an empty list.
-            List<StockPurchased> _StockPurchaseds = new List<StockPurchased>();
+            List<StockPurchased> stockPurchaseds = new List<StockPurchased>();
             foreach (var item in contentObject.StockPurchaseds)
             {
-                _StockPurchaseds.Add(new StockPurchased()
+                stockPurchaseds.Add(new StockPurchased()
                 {
                     UID = item.UID,
                     LegalID = item.LegalID,
@@ -84,10 +84,10 @@ namespace DataAccess.Repositories.Inventory
             }
             // Payments follow the same rule as the purchased items: the entity collection is
             // expected to be set, and an empty one gives an empty list.
-            List<StockPayment> _StockPayments = new List<StockPayment>();
+            List<StockPayment> stockPayments = new List<StockPayment>();
             foreach (var item in contentObject.StockPayments)
             {
-                _StockPayments.Add(new StockPayment()
+                stockPayments.Add(new StockPayment()
                 {
                     UID = item.UID,
                     PaymentTime = item.PaymentTime,
@@ -100,7 +100,7 @@ namespace DataAccess.Repositories.Inventory
             }
             // Scalar fields are copied one to one. Credit is the only field whose type changes
             // between the two sides.
-            StockTransaction rtn = new StockTransaction()
+            return new StockTransaction()
             {
                 UID = contentObject.UID,
                 TransactionTime = contentObject.TransactionTime,
@@ -120,10 +120,9 @@ namespace DataAccess.Repositories.Inventory
                 RowVersion = contentObject.RowVersion,
                 Credit = contentObject.Credit == null ? false : contentObject.Credit.Value,
                 Company = tempCompany,
-                StockPayments = _StockPayments,
-                StockPurchaseds = _StockPurchaseds
+                StockPayments = stockPayments,
+                StockPurchaseds = stockPurchaseds
             };
-            return rtn;
 
         }
 
@@ -160,15 +159,14 @@ namespace DataAccess.Repositories.Inventory
                     UserID = contentObject.Company.UserID
                 };
             }
-            List<Models.StockPurchased> _StockPurchaseds = new List<Models.StockPurchased>();
-            // The cast expects the collection to be a List of StockPurchased. A null collection
-            // passes the cast and is skipped by the check below, leaving an empty list.
-            List<StockPurchased> temlist = (List<StockPurchased>)contentObject.StockPurchaseds;
-            if (temlist != null)
+            List<Models.StockPurchased> stockPurchaseds = new List<Models.StockPurchased>();
+            // A null collection is skipped by the check below, leaving an empty list.
+            List<StockPurchased> purchasedItems = contentObject.StockPurchaseds;
+            if (purchasedItems != null)
             {
-                foreach (var item in temlist)
+                foreach (var item in purchasedItems)
                 {
-                    _StockPurchaseds.Add(new Models.StockPurchased()
+                    stockPurchaseds.Add(new Models.StockPurchased()
                     {
                         UID = item.UID,
                         LegalID = item.LegalID,
@@ -190,15 +188,15 @@ namespace DataAccess.Repositories.Inventory
                     });
                 }
             }
-            List<Models.StockPayment> _StockPayments = new List<Models.StockPayment>();
-            // Payments are cast and null-checked the same way as the purchased items, so a missing
-            // payment list saves as no payments.
-            List<StockPayment> temPaymentlist = (List<StockPayment>)contentObject.StockPayments;
-            if (temPaymentlist != null)
+            List<Models.StockPayment> stockPayments = new List<Models.StockPayment>();
+            // Payments are null-checked the same way as the purchased items, so a missing payment
+            // list saves as no payments.
+            List<StockPayment> payments = contentObject.StockPayments;
+            if (payments != null)
             {
-                foreach (var item in temPaymentlist)
+                foreach (var item in payments)
                 {
-                    _StockPayments.Add(new Models.StockPayment()
+                    stockPayments.Add(new Models.StockPayment()
                     {
                         UID = item.UID,
                         PaymentTime = item.PaymentTime,
@@ -212,7 +210,7 @@ namespace DataAccess.Repositories.Inventory
             }
             // Credit goes across unchanged here, because the adapter value always fits the model's
             // nullable field.
-            var rtn = new Models.StockTransaction()
+            return new Models.StockTransaction()
             {
                 UID = contentObject.UID,
                 TransactionTime = contentObject.TransactionTime,
@@ -232,10 +230,9 @@ namespace DataAccess.Repositories.Inventory
                 RowVersion = contentObject.RowVersion,
                 Credit = contentObject.Credit,
                 Company = tempCompany,
-                StockPayments = _StockPayments,
-                StockPurchaseds = _StockPurchaseds
+                StockPayments = stockPayments,
+                StockPurchaseds = stockPurchaseds
             };
-            return rtn;
         }
 
 
@@ -249,7 +246,6 @@ namespace DataAccess.Repositories.Inventory
         {
             if (list == null) return null;
             List<StockTransaction> rtnList = new List<StockTransaction>();
-            StockTransaction item;
             // Any change to the single-entity mapping must be repeated in this loop, because the
             // field copying is duplicated rather than shared.
             foreach (var contentObject in list)
@@ -279,47 +275,47 @@ namespace DataAccess.Repositories.Inventory
                 }
                 // As in the single mapping, each entity's purchased item collection must be set,
                 // even when it is empty.
-                List<StockPurchased> _StockPurchaseds = new List<StockPurchased>();
-                foreach (var _item in contentObject.StockPurchaseds)
+                List<StockPurchased> stockPurchaseds = new List<StockPurchased>();
+                foreach (var item in contentObject.StockPurchaseds)
                 {
-                    _StockPurchaseds.Add(new StockPurchased()
+                    stockPurchaseds.Add(new StockPurchased()
                     {
-                        UID = _item.UID,
-                        LegalID = _item.LegalID,
-                        PlaceID = _item.PlaceID,
-                        ProductID = _item.ProductID,
-                        PurchaseID = _item.PurchaseID,
-                        StockID = _item.StockID,
-                        PlaceName = _item.PlaceName,
-                        ProductName = _item.ProductName,
-                        SalesPrice = _item.SalesPrice,
-                        Quantity = _item.Quantity,
-                        Commission = _item.Commission,
-                        IncomeTax = _item.IncomeTax,
-                        StockTime = _item.StockTime,
-                        UnitPrice = _item.UnitPrice,
-                        Description = _item.Description,
-                        RowVersion = _item.RowVersion,
-                        SalesTax = _item.SalesTax
+                        UID = item.UID,
+                        LegalID = item.LegalID,
+                        PlaceID = item.PlaceID,
+                        ProductID = item.ProductID,
+                        PurchaseID = item.PurchaseID,
+                        StockID = item.StockID,
+                        PlaceName = item.PlaceName,
+                        ProductName = item.ProductName,
+                        SalesPrice = item.SalesPrice,
+                        Quantity = item.Quantity,
+                        Commission = item.Commission,
+                        IncomeTax = item.IncomeTax,
+                        StockTime = item.StockTime,
+                        UnitPrice = item.UnitPrice,
+                        Description = item.Description,
+                        RowVersion = item.RowVersion,
+                        SalesTax = item.SalesTax
                     });
                 }
                 // As in the single mapping, each entity's payment collection must be set, even
                 // when it is empty.
-                List<StockPayment> _StockPayments = new List<StockPayment>();
-                foreach (var _item in contentObject.StockPayments)
+                List<StockPayment> stockPayments = new List<StockPayment>();
+                foreach (var item in contentObject.StockPayments)
                 {
-                    _StockPayments.Add(new StockPayment()
+                    stockPayments.Add(new StockPayment()
                     {
-                        UID = _item.UID,
-                        PaymentTime = _item.PaymentTime,
-                        TransactionID = _item.TransactionID,
-                        UserID = _item.UserID,
-                        Amount = _item.Amount,
-                        Note = _item.Note,
-                        RowVersion = _item.RowVersion
+                        UID = item.UID,
+                        PaymentTime = item.PaymentTime,
+                        TransactionID = item.TransactionID,
+                        UserID = item.UserID,
+                        Amount = item.Amount,
+                        Note = item.Note,
+                        RowVersion = item.RowVersion
                     });
                 }
-                item = new StockTransaction()
+                rtnList.Add(new StockTransaction()
                 {
                     UID = contentObject.UID,
                     TransactionTime = contentObject.TransactionTime,
@@ -339,10 +335,9 @@ namespace DataAccess.Repositories.Inventory
                     RowVersion = contentObject.RowVersion,
                     Credit = contentObject.Credit == null ? false : contentObject.Credit.Value,
                     Company = tempCompany,
-                    StockPayments = _StockPayments,
-                    StockPurchaseds = _StockPurchaseds
-                };
-                rtnList.Add(item);
+                    StockPayments = stockPayments,
+                    StockPurchaseds = stockPurchaseds
+                });
             }
             return rtnList;
         }
@@ -356,9 +351,8 @@ namespace DataAccess.Repositories.Inventory
         {
             if (list == null) return null;
             List<Models.StockTransaction> rtnList = new List<Models.StockTransaction>();
-            Models.StockTransaction item;
-            // Applies the GetEFEntity rules to each element, including the casts and the
-            // empty-list fallback for null child collections.
+            // Applies the GetEFEntity rules to each element, including the empty-list fallback
+            // for null child collections.
             foreach (var contentObject in list)
             {
                 Models.Company tempCompany = null;
@@ -384,57 +378,57 @@ namespace DataAccess.Repositories.Inventory
                         UserID = contentObject.Company.UserID
                     };
                 }
-                List<Models.StockPurchased> _StockPurchaseds = new List<Models.StockPurchased>();
-                // The cast and null check here match GetEFEntity. A null collection yields an
-                // empty list, and elements keep their input order.
-                List<StockPurchased> temlist = (List<StockPurchased>)contentObject.StockPurchaseds;
-                if (temlist != null)
+                List<Models.StockPurchased> stockPurchaseds = new List<Models.StockPurchased>();
+                // The null check here matches GetEFEntity. A null collection yields an empty list,
+                // and elements keep their input order.
+                List<StockPurchased> purchasedItems = contentObject.StockPurchaseds;
+                if (purchasedItems != null)
                 {
-                    foreach (var _item in temlist)
+                    foreach (var item in purchasedItems)
                     {
-                        _StockPurchaseds.Add(new Models.StockPurchased()
+                        stockPurchaseds.Add(new Models.StockPurchased()
                         {
-                            UID = _item.UID,
-                            LegalID = _item.LegalID,
-                            PlaceID = _item.PlaceID,
-                            ProductID = _item.ProductID,
-                            PurchaseID = _item.PurchaseID,
-                            StockID = _item.StockID,
-                            PlaceName = _item.PlaceName,
-                            ProductName = _item.ProductName,
-                            SalesPrice = _item.SalesPrice,
-                            Quantity = _item.Quantity,
-                            Commission = _item.Commission,
-                            IncomeTax = _item.IncomeTax,
-                            StockTime = _item.StockTime,
-                            UnitPrice = _item.UnitPrice,
-                            Description = _item.Description,
-                            RowVersion = _item.RowVersion,
-                            SalesTax = _item.SalesTax
+                            UID = item.UID,
+                            LegalID = item.LegalID,
+                            PlaceID = item.PlaceID,
+                            ProductID = item.ProductID,
+                            PurchaseID = item.PurchaseID,
+                            StockID = item.StockID,
+                            PlaceName = item.PlaceName,
+                            ProductName = item.ProductName,
+                            SalesPrice = item.SalesPrice,
+                            Quantity = item.Quantity,
+                            Commission = item.Commission,
+                            IncomeTax = item.IncomeTax,
+                            StockTime = item.StockTime,
+                            UnitPrice = item.UnitPrice,
+                            Description = item.Description,
+                            RowVersion = item.RowVersion,
+                            SalesTax = item.SalesTax
                         });
                     }
                 }
-                List<Models.StockPayment> _StockPayments = new List<Models.StockPayment>();
-                // Payments are cast and null-checked the same way as the purchased items, so a
-                // missing payment list saves as no payments.
-                List<StockPayment> temPaymentlist = (List<StockPayment>)contentObject.StockPayments;
-                if (temPaymentlist != null)
+                List<Models.StockPayment> stockPayments = new List<Models.StockPayment>();
+                // Payments are null-checked the same way as the purchased items, so a missing
+                // payment list saves as no payments.
+                List<StockPayment> payments = contentObject.StockPayments;
+                if (payments != null)
                 {
-                    foreach (var _item in temPaymentlist)
+                    foreach (var item in payments)
                     {
-                        _StockPayments.Add(new Models.StockPayment()
+                        stockPayments.Add(new Models.StockPayment()
                         {
-                            UID = _item.UID,
-                            PaymentTime = _item.PaymentTime,
-                            TransactionID = _item.TransactionID,
-                            UserID = _item.UserID,
-                            Amount = _item.Amount,
-                            Note = _item.Note,
-                            RowVersion = _item.RowVersion
+                            UID = item.UID,
+                            PaymentTime = item.PaymentTime,
+                            TransactionID = item.TransactionID,
+                            UserID = item.UserID,
+                            Amount = item.Amount,
+                            Note = item.Note,
+                            RowVersion = item.RowVersion
                         });
                     }
                 }
-                item = new Models.StockTransaction()
+                rtnList.Add(new Models.StockTransaction()
                 {
                     UID = contentObject.UID,
                     TransactionTime = contentObject.TransactionTime,
@@ -454,10 +448,9 @@ namespace DataAccess.Repositories.Inventory
                     RowVersion = contentObject.RowVersion,
                     Credit = contentObject.Credit,
                     Company = tempCompany,
-                    StockPayments = _StockPayments,
-                    StockPurchaseds = _StockPurchaseds
-                };
-                rtnList.Add(item);
+                    StockPayments = stockPayments,
+                    StockPurchaseds = stockPurchaseds
+                });
             }
             return rtnList;
         }

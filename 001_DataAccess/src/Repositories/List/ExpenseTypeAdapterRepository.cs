@@ -77,10 +77,10 @@ namespace DataAccess.Repositories.List
             if (list == null)
                 return null;
 
-            var list2 = new List<IDataAccess.Models.AdapterType.ExpenseType>();
+            var adapterList = new List<IDataAccess.Models.AdapterType.ExpenseType>();
 
             foreach (var contentObject in list)
-                list2.Add(new IDataAccess.Models.AdapterType.ExpenseType
+                adapterList.Add(new IDataAccess.Models.AdapterType.ExpenseType
                 {
                     UID = contentObject.UID,
                     Name = contentObject.Name,
@@ -90,7 +90,7 @@ namespace DataAccess.Repositories.List
                     RowVersion = contentObject.RowVersion,
                 });
 
-            return list2;
+            return adapterList;
         }
 
         /// <summary>
@@ -103,10 +103,10 @@ namespace DataAccess.Repositories.List
             if (list == null)
                 return null;
 
-            var list2 = new List<IDataAccess.Models.ExpenseType>();
+            var efList = new List<IDataAccess.Models.ExpenseType>();
 
             foreach (var contentObject in list)
-                list2.Add(new IDataAccess.Models.ExpenseType
+                efList.Add(new IDataAccess.Models.ExpenseType
                 {
                     UID = contentObject.UID,
                     Name = contentObject.Name,
@@ -116,7 +116,7 @@ namespace DataAccess.Repositories.List
                     RowVersion = contentObject.RowVersion,
                 });
 
-            return list2;
+            return efList;
         }
     }
 }

@@ -43,11 +43,10 @@ namespace DataAccess.Repositories.List
                 return base.Read(id);
             }
             catch { /*ignore*/ }
-            // A non-string id throws here, since the exception is no longer caught.
+            // A non-string id throws here, as this cast is outside the try block.
             string placeName = (string)id;
             // Returns the first place whose name matches ignoring case, or null when none does.
-            var place = (context as POSEntities).Places.Where(l => l.Name.Equals(placeName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
-            return place;
+            return (context as POSEntities).Places.Where(l => l.Name.Equals(placeName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
         }
         public override Place Create(Place contentObject)
         {

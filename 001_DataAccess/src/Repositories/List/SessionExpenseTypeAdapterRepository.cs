@@ -79,11 +79,11 @@ namespace DataAccess.Repositories.List
                         if (authClient != null)
                             if ((authClient.Override ?? false) && string.Equals(authClient.Password, searchInput.keyword))
                             {
-                                var entity = new POSEntities();
-                                entity.Database.Connection.ConnectionString = string.Format(ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString,
+                                var dbContext = new POSEntities();
+                                dbContext.Database.Connection.ConnectionString = string.Format(ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString,
                                                                                                 searchInput.key, authClient.Password);
 
-                                m_EntityRepository = new DataAccess.Repositories.List.ExpenseTypeRepository(entity, "", false);
+                                m_EntityRepository = new DataAccess.Repositories.List.ExpenseTypeRepository(dbContext, "", false);
                                 ((ExpenseTypeRepository)m_EntityRepository).SetAuthenticationStatus(true);
                                 return 1;
                             }

@@ -60,7 +60,7 @@ namespace DataAccess.Repositories.OfficeAccounting
                     m_DataExportClient = new WCFServiceClient<SearchInput>(ChannelsAndBindings<SearchInput>.GetTCPChannelAsyncFactory((GetServiceAddress("oa/cashone/data"))), String.Empty);
                     // Messages raised by the remote client are passed on through this repository's
                     // own OnMessage event.
-                    m_DataExportClient.OnMessage += M_StockTransactionWCFServiceClient_OnMessage;
+                    m_DataExportClient.OnMessage += DataExportClient_OnMessage;
                 }
 
                 return m_DataExportClient;
@@ -71,7 +71,7 @@ namespace DataAccess.Repositories.OfficeAccounting
         /// Assumes the remote client always reports an ActionMessage; any other payload makes the
         /// cast throw.
         /// </summary>
-        private void M_StockTransactionWCFServiceClient_OnMessage(object actionMessage)
+        private void DataExportClient_OnMessage(object actionMessage)
         {
             ReportMessage(((ActionMessage)actionMessage).Message);
         }
@@ -301,13 +301,13 @@ namespace DataAccess.Repositories.OfficeAccounting
                             List<IDataAccess.Models.StockSold> sold = StockSoldRepository.List(new SearchInput() { starttime = searchInput.starttime, endtime = searchInput.endtime, key = sale.UID.ToString(), keyword = null });
                             ReportMessage(string.Format("Found {0} sales items.", sold.Count));
                             int j = 0;
-                            foreach (IDataAccess.Models.StockSold product in sold)
+                            foreach (IDataAccess.Models.StockSold salesItem in sold)
                             {
-                                ReportMessage(string.Format("Ordering Sales Item {0} / {1} / {2}", sale.RefNumber, product.ProductName, product.Total));
+                                ReportMessage(string.Format("Ordering Sales Item {0} / {1} / {2}", sale.RefNumber, salesItem.ProductName, salesItem.Total));
                                 // Sold items carry the sale's buyer as their company.
-                                product.CompanyID = sale.BuyerID.ToString();
+                                salesItem.CompanyID = sale.BuyerID.ToString();
 
-                                keywords.Add(new SearchField() { field = string.Format("StockSold[{0}]", j), value = product.GetExportQuery() });
+                                keywords.Add(new SearchField() { field = string.Format("StockSold[{0}]", j), value = salesItem.GetExportQuery() });
                                 j += 1;
                             }
 
@@ -345,14 +345,14 @@ namespace DataAccess.Repositories.OfficeAccounting
                     }
                     if (key.field.Equals("Expense", StringComparison.OrdinalIgnoreCase))
                     {
-                        List<IDataAccess.Models.Expense> expenseTypes = ExpenseRepository.List(new SearchInput() { starttime = searchInput.starttime, endtime = searchInput.endtime, key = null, keyword = null });
-                        ReportMessage(string.Format("Found {0} expenses.", expenseTypes.Count));
+                        List<IDataAccess.Models.Expense> expenses = ExpenseRepository.List(new SearchInput() { starttime = searchInput.starttime, endtime = searchInput.endtime, key = null, keyword = null });
+                        ReportMessage(string.Format("Found {0} expenses.", expenses.Count));
                         int i = 0;
-                        foreach (IDataAccess.Models.Expense expenseType in expenseTypes)
+                        foreach (IDataAccess.Models.Expense expense in expenses)
                         {
-                            ReportMessage(string.Format("Ordering Expenses {0}/{1}.", expenseType.Description, expenseType.Amount));
-                            expenseType.SubscriptionID = Subscription;
-                            keywords.Add(new SearchField() { field = string.Format("Expense[{0}]", i), value = expenseType.GetExportQuery() });
+                            ReportMessage(string.Format("Ordering Expenses {0}/{1}.", expense.Description, expense.Amount));
+                            expense.SubscriptionID = Subscription;
+                            keywords.Add(new SearchField() { field = string.Format("Expense[{0}]", i), value = expense.GetExportQuery() });
                             i += 1;
                         }
                     }
@@ -512,12 +512,12 @@ namespace DataAccess.Repositories.OfficeAccounting
                                     List<IDataAccess.Models.StockSold> sold = StockSoldRepository.List(new SearchInput() { starttime = searchInput.starttime, endtime = searchInput.endtime, key = sale.UID.ToString(), keyword = null });
                                     ReportMessage(string.Format("Found {0} sales items.", sold.Count));
                                     int j = 0;
-                                    foreach (IDataAccess.Models.StockSold product in sold)
+                                    foreach (IDataAccess.Models.StockSold salesItem in sold)
                                     {
-                                        ReportMessage(string.Format("Ordering Sales Item {0} / {1} / {2}", sale.RefNumber, product.ProductName, product.Total));
-                                        product.CompanyID = sale.BuyerID.ToString();
+                                        ReportMessage(string.Format("Ordering Sales Item {0} / {1} / {2}", sale.RefNumber, salesItem.ProductName, salesItem.Total));
+                                        salesItem.CompanyID = sale.BuyerID.ToString();
 
-                                        keywords.Add(new SearchField() { field = string.Format("StockSold[{0}]", j), value = product.GetExportQuery() });
+                                        keywords.Add(new SearchField() { field = string.Format("StockSold[{0}]", j), value = salesItem.GetExportQuery() });
                                         j += 1;
                                     }
 

@@ -21,27 +21,24 @@ namespace DataAccess.Repositories.Order
         {
             if (contentObject == null)
                 return null;
-            var entityList = new List<IDataAccess.Models.OrderItem>();
+            var itemList = new List<IDataAccess.Models.OrderItem>();
             if (contentObject.OrderItems != null)
             {
-                // OrderItems is cast through object to the adapter item list, so it must actually
-                // be a List of adapter OrderItem at runtime; any other collection type throws
-                // InvalidCastException.
-                foreach (var entity in (List<IDataAccess.Models.AdapterType.OrderItem>)(object)contentObject.OrderItems)
+                foreach (var item in contentObject.OrderItems)
                 {
-                    entityList.Add(
+                    itemList.Add(
                         new IDataAccess.Models.OrderItem
                             {
-                                UID = entity.UID,
-                                ItemCode = entity.ItemCode, 
-                                ItemID = entity.ItemID,
-                                ItemName = entity.ItemName,
-                                OrderID = entity.OrderID, 
-                                Quantity = entity.Quantity, 
-                                Cost = entity.Cost, 
-                                Discount = entity.Discount,
-                                Description = entity.Description,
-                                RowVersion = entity.RowVersion,
+                                UID = item.UID,
+                                ItemCode = item.ItemCode, 
+                                ItemID = item.ItemID,
+                                ItemName = item.ItemName,
+                                OrderID = item.OrderID, 
+                                Quantity = item.Quantity, 
+                                Cost = item.Cost, 
+                                Discount = item.Discount,
+                                Description = item.Description,
+                                RowVersion = item.RowVersion,
                                 Order = null,
                                 Product = null
                             }
@@ -66,7 +63,7 @@ namespace DataAccess.Repositories.Order
                 Remarks = contentObject.Remarks,
                 SecretWord = contentObject.SecretWord,
                 Token = contentObject.Token,
-                OrderItems = entityList,
+                OrderItems = itemList,
                 RowVersion = contentObject.RowVersion
             };
         }
@@ -79,25 +76,25 @@ namespace DataAccess.Repositories.Order
         {
             if (contentObject == null)
                 return null;
-            var entityList = new List<IDataAccess.Models.AdapterType.OrderItem>();
+            var itemList = new List<IDataAccess.Models.AdapterType.OrderItem>();
             if (contentObject.OrderItems != null)
             {
-                foreach (var entity in contentObject.OrderItems)
+                foreach (var item in contentObject.OrderItems)
                 {
-                    entityList.Add(
+                    itemList.Add(
                         new IDataAccess.Models.AdapterType.OrderItem
                             {
-                                UID = entity.UID,
-                                ItemCode = entity.ItemCode, 
-                                ItemID = entity.ItemID,
-                                ItemName = entity.ItemName,
-                                OrderID = entity.OrderID, 
-                                Quantity = entity.Quantity, 
-                                Cost = entity.Cost, 
-                                Discount = entity.Discount,
-                                Description = entity.Description,
-                                ActualCost = ((entity.Quantity * entity.Cost) - ((decimal)(entity.Quantity)) * (entity.Discount ?? (decimal)0)),
-                                RowVersion = entity.RowVersion
+                                UID = item.UID,
+                                ItemCode = item.ItemCode, 
+                                ItemID = item.ItemID,
+                                ItemName = item.ItemName,
+                                OrderID = item.OrderID, 
+                                Quantity = item.Quantity, 
+                                Cost = item.Cost, 
+                                Discount = item.Discount,
+                                Description = item.Description,
+                                ActualCost = ((item.Quantity * item.Cost) - ((decimal)(item.Quantity)) * (item.Discount ?? (decimal)0)),
+                                RowVersion = item.RowVersion
                             }
                         );
                 }
@@ -120,14 +117,14 @@ namespace DataAccess.Repositories.Order
                 Remarks = contentObject.Remarks,
                 SecretWord = contentObject.SecretWord,
                 Token = contentObject.Token,
-                OrderItems = entityList,
+                OrderItems = itemList,
                 RowVersion = contentObject.RowVersion
             };
         }
 
         /// <summary>
         /// This performs the same item and order mapping as GetEFEntity, applied to each order in
-        /// the list, and it carries the same cast requirement. A null list returns null.
+        /// the list. A null list returns null.
         /// </summary>
         protected override List<IDataAccess.Models.Order> GetEFList(List<IDataAccess.Models.AdapterType.Order> list)
         {
@@ -136,12 +133,12 @@ namespace DataAccess.Repositories.Order
             var resultList = new List<IDataAccess.Models.Order>();
             foreach (var entity in list)
             {
-                var entityList = new List<IDataAccess.Models.OrderItem>();
+                var itemList = new List<IDataAccess.Models.OrderItem>();
                 if (entity.OrderItems != null)
                 {
-                    foreach (var item in (List<IDataAccess.Models.AdapterType.OrderItem>)(object)entity.OrderItems)
+                    foreach (var item in entity.OrderItems)
                     {
-                        entityList.Add(
+                        itemList.Add(
                             new IDataAccess.Models.OrderItem
                                 {
                                     UID = item.UID,
@@ -160,7 +157,7 @@ namespace DataAccess.Repositories.Order
                             );
                     }
                 }
-                var adapterEntity = new IDataAccess.Models.Order
+                var efEntity = new IDataAccess.Models.Order
                 {
                     UID = entity.UID,
                     OrderNo = entity.OrderNo,
@@ -178,10 +175,10 @@ namespace DataAccess.Repositories.Order
                     Remarks = entity.Remarks,
                     SecretWord = entity.SecretWord,
                     Token = entity.Token,
-                    OrderItems = entityList,
+                    OrderItems = itemList,
                     RowVersion = entity.RowVersion
                 };
-                resultList.Add(adapterEntity);
+                resultList.Add(efEntity);
             }
             return resultList;
         }
@@ -197,12 +194,12 @@ namespace DataAccess.Repositories.Order
             var resultList = new List<IDataAccess.Models.AdapterType.Order>();
             foreach (var entity in list)
             {
-                var entityList = new List<IDataAccess.Models.AdapterType.OrderItem>();
+                var itemList = new List<IDataAccess.Models.AdapterType.OrderItem>();
                 if (entity.OrderItems != null)
                 {
                     foreach (var item in entity.OrderItems)
                     {
-                        entityList.Add(
+                        itemList.Add(
                             new IDataAccess.Models.AdapterType.OrderItem
                                 {
                                     UID = item.UID,
@@ -238,7 +235,7 @@ namespace DataAccess.Repositories.Order
                     Remarks = entity.Remarks,
                     SecretWord = entity.SecretWord,
                     Token = entity.Token,
-                    OrderItems = entityList,
+                    OrderItems = itemList,
                     RowVersion = entity.RowVersion
                 };
                 resultList.Add(adapterEntity);

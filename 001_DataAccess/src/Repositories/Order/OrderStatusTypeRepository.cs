@@ -105,9 +105,7 @@ namespace DataAccess.Repositories.Order
 
         public string GetPlacedOrderStatus()
         {
-            /// <summary>
-            /// Script
-            /// </summary>
+            // Reads the first status name ending in "Placed".
             string command = "SELECT TOP 1 [Name] FROM OrderStatusType WHERE [Name] LIKE '%Placed';";
             string orderStatus = null;
 
@@ -118,9 +116,7 @@ namespace DataAccess.Repositories.Order
                 SqlCommand sqlCommand = new SqlCommand(command, sqlConnection);
                 sqlCommand.CommandTimeout = this.context.Database.Connection.ConnectionTimeout;
 
-                /// <summary>
-                /// Connection
-                /// </summary>
+                // Opens the connection and reads the single value.
                 sqlConnection.Open();
                 if (sqlConnection.State == ConnectionState.Open)
                 {

@@ -68,15 +68,15 @@ namespace DataAccess.Repositories.Order
                             if (authorizedClient.Override.HasValue && authorizedClient.Override.Value
                                 && string.Equals(authorizedClient.Password, searchInput.keyword))
                             {
-                                POSEntities entity = new POSEntities();
+                                POSEntities dbContext = new POSEntities();
 
-                                entity.Database.Connection.ConnectionString =
+                                dbContext.Database.Connection.ConnectionString =
                                     string.Format(ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString,
                                         searchInput.key,
                                         authorizedClient.Password);
 
 
-                                m_EntityRepository = new OrderRepository(entity, "read,list:OrderItems");
+                                m_EntityRepository = new OrderRepository(dbContext, "read,list:OrderItems");
 
                                 ((OrderRepository)m_EntityRepository).SetAuthenticationStatus(true);
 

@@ -38,7 +38,7 @@ namespace DataAccess.Repositories.Token
         protected override IQueryable<StationToken> QueryRecords(
             IQueryable<StationToken> query, PrileTor.ICRUDS.SearchInput searchQuery = null)
         {
-            Expression<Func<StationToken, bool>> shopFilter = null;
+            Expression<Func<StationToken, bool>> filter = null;
 
             if (searchQuery != null)
             {
@@ -49,8 +49,8 @@ namespace DataAccess.Repositories.Token
                 {
                     var startTime = searchQuery.starttime.Value.ToUniversalTime();
                     var endTime = searchQuery.endtime.Value.ToUniversalTime();
-                    shopFilter = l => l.TokenDate >= startTime && l.TokenDate < endTime;
-                    query = query.Where(shopFilter);
+                    filter = l => l.TokenDate >= startTime && l.TokenDate < endTime;
+                    query = query.Where(filter);
                 }
 
                 // A key that does not parse as a Guid leaves stationCounterKey null, so the filter
@@ -65,15 +65,15 @@ namespace DataAccess.Repositories.Token
                     catch
                     {
                     }
-                    shopFilter = l => l.StationID == stationCounterKey;
-                    query = query.Where(shopFilter);
+                    filter = l => l.StationID == stationCounterKey;
+                    query = query.Where(filter);
                 }                
 
                 if (!string.IsNullOrEmpty(searchQuery.keyword))
                 {
                     // The keyword is matched as a substring across the text fields, and also
                     // against TokenNo and Attendant converted to strings.
-                    shopFilter = l
+                    filter = l
                         => l.StationTitle.Contains(searchQuery.keyword)
                            || l.StationDescription.Contains(searchQuery.keyword)
                            || l.Description.Contains(searchQuery.keyword)
@@ -82,7 +82,7 @@ namespace DataAccess.Repositories.Token
                            || l.Attendant.ToString().Contains(searchQuery.keyword)
                            || l.LegalID.Contains(searchQuery.keyword)
                            || l.ContactNumber.Contains(searchQuery.keyword);
-                    query = query.Where(shopFilter);
+                    query = query.Where(filter);
                 }
             }
             return query;
