@@ -37,7 +37,7 @@ namespace PrileTor.ICRUDS.Extension
         }
 
         #region Override for Synchronous Methods  
-        // Adding a Session capable Service client
+        // The session channel behind WCFService, created on first use.
         protected IWCFSessionService<T> m_WCFService = null;
         /// <summary>
         /// Both the synchronous and the asynchronous getters share this lock, so channel creation

@@ -118,9 +118,9 @@ namespace PrileTor.CRUDS.Repository
             else
             {
                 // The key lookup has to be a query to carry the includes.
-                var key = ((IObjectContextAdapter)context).ObjectContext.CreateObjectSet<T>().EntitySet.ElementType.KeyMembers[0].Name;
+                var keyName = ((IObjectContextAdapter)context).ObjectContext.CreateObjectSet<T>().EntitySet.ElementType.KeyMembers[0].Name;
                 var record = Expression.Parameter(typeof(T), "l");
-                var property = Expression.Property(record, key);
+                var property = Expression.Property(record, keyName);
                 var matches = Expression.Lambda<Func<T, bool>>(Expression.Equal(property, Expression.Constant(GetTypedKey(id), property.Type)), record);
                 contentObject = query.SingleOrDefault(matches);
             }
@@ -233,8 +233,8 @@ namespace PrileTor.CRUDS.Repository
             string paths = relatedObjects;
             if (relatedObjects.IndexOf(":") > 0)
             {
-                string[] objs = relatedObjects.Split(':');
-                paths = objs[0].Split(',').Any(l => l.Trim().Equals(list, StringComparison.OrdinalIgnoreCase)) ? objs[1] : string.Empty;
+                string[] parts = relatedObjects.Split(':');
+                paths = parts[0].Split(',').Any(name => name.Trim().Equals(list, StringComparison.OrdinalIgnoreCase)) ? parts[1] : string.Empty;
             }
 
             foreach (string path in paths.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))

@@ -35,9 +35,9 @@ namespace PrileTor.CRUDS.Repository
             return (T)MethodDispatcher.Invoke(this, methodInput.Target, contentObject);
         }
 
-        protected virtual List<T> CRUDMethodList(List<T> contentObject, MethodInput methodInput)
+        protected virtual List<T> CRUDMethodList(List<T> contentObjects, MethodInput methodInput)
         {
-            return (List<T>)MethodDispatcher.Invoke(this, methodInput.Target, contentObject);
+            return (List<T>)MethodDispatcher.Invoke(this, methodInput.Target, contentObjects);
         }
 
         protected virtual T CRUDMethodSearchContent(SearchInput inputObject, MethodInput methodInput)
@@ -69,9 +69,9 @@ namespace PrileTor.CRUDS.Repository
             return CRUDMethodContent(contentObject, new MethodInput { Target = target });
         }
 
-        public virtual List<T> MethodContentList(List<T> contentObject, string target)
+        public virtual List<T> MethodContentList(List<T> contentObjects, string target)
         {
-            return CRUDMethodList(contentObject, new MethodInput { Target = target });
+            return CRUDMethodList(contentObjects, new MethodInput { Target = target });
         }
 
         public virtual T MethodSearch(SearchInput inputObject, string target)
