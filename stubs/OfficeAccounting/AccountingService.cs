@@ -1,7 +1,7 @@
-// Stand-in for the remote accounting service that receives the point-of-sale data export. The
-// real service can't be had here; this one takes the same call (the Save method of a net.tcp
-// SearchInput service at oa/cashone/data) and stores each record it receives, its field name and
-// export query, as one line in a file, so an export can be seen to arrive.
+// Stand-in for the remote accounting service that receives the point-of-sale data export. It
+// takes the same call as that service (the Save method of a net.tcp SearchInput service at
+// oa/cashone/data) and stores each record it receives, its field name and export query, as one
+// line in a file, so an export can be seen to arrive.
 using System;
 using System.IO;
 using System.ServiceModel;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server that lets the project's code run (it is not a defect): runs
+// Stand-in for Microsoft SQL Server that lets the project's code run: runs
 // translated statements on SQLite, one file per database, and types their results with the T-SQL
 // types the tables were declared with (kept in the side table __tsql_types).
 using System;

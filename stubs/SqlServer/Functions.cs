@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server that lets the project's code run (it is not a defect): gives
+// Stand-in for Microsoft SQL Server that lets the project's code run: gives
 // SQLite the T-SQL built-in functions and the CAST/CONVERT that the project and EF6 use.
 using System;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server that lets the project's code run on Linux (it is not a defect):
+// Stand-in for Microsoft SQL Server that lets the project's code run on Linux:
 // a small TDS listener that runs what SqlClient sends on SQLite, one file per database.
 using System;
 using System.IO;

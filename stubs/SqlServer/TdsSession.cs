@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server that lets the project's code run (it is not a defect): speaks
+// Stand-in for Microsoft SQL Server that lets the project's code run: speaks
 // the TDS protocol to one SqlClient connection.
 using System;
 using System.Collections.Generic;

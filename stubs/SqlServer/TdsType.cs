@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server that lets the project's code run (it is not a defect): reads
+// Stand-in for Microsoft SQL Server that lets the project's code run: reads
 // typed RPC parameters and writes typed column values in the TDS wire format.
 using System;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server that lets the project's code run (it is not a defect):
+// Stand-in for Microsoft SQL Server that lets the project's code run:
 // turns the T-SQL that the project and EF6 send into SQLite statements.
 using System;
 using System.Collections.Generic;

@@ -66,18 +66,18 @@ namespace POS.Tests
         [Fact]
         public void ListServicesServeTheirRecords()
         {
-            string k = "kw" + Guid.NewGuid().ToString("N");
-            RoundTrip(typeof(ManufacturerRepository), new Models.Manufacturer { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(CategoryRepository), new Models.Category { Name = "c", Tag = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(UnitRepository), new Models.Unit { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(ColorRepository), new Models.Color { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(CityRepository), new Models.City { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(ServiceTypeRepository), new Models.ServiceType { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(OrderTypeRepository), new Models.OrderType { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(OrderStatusTypeRepository), new Models.OrderStatusType { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(CounterStationRepository), new Models.CounterStation { Title = k, CounterTitle = "C1", Fee = 5 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(ExpenseTypeAdapterRepository), new Adapter.ExpenseType { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(PlaceAdapterRepository), new Adapter.Place { Name = k }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
+            string keyword = "kw" + Guid.NewGuid().ToString("N");
+            RoundTrip(typeof(ManufacturerRepository), new Models.Manufacturer { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(CategoryRepository), new Models.Category { Name = "c", Tag = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(UnitRepository), new Models.Unit { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(ColorRepository), new Models.Color { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(CityRepository), new Models.City { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(ServiceTypeRepository), new Models.ServiceType { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(OrderTypeRepository), new Models.OrderType { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(OrderStatusTypeRepository), new Models.OrderStatusType { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(CounterStationRepository), new Models.CounterStation { Title = keyword, CounterTitle = "C1", Fee = 5 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(ExpenseTypeAdapterRepository), new Adapter.ExpenseType { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(PlaceAdapterRepository), new Adapter.Place { Name = keyword }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
         }
 
         /// <summary>
@@ -86,16 +86,16 @@ namespace POS.Tests
         [Fact]
         public void InventoryServicesServeTheirRecords()
         {
-            string k = "kw" + Guid.NewGuid().ToString("N");
+            string keyword = "kw" + Guid.NewGuid().ToString("N");
             var now = DateTime.UtcNow;
-            RoundTrip(typeof(CompanyAdapterRepository), new Adapter.Company { LegalName = k }, l => l.UID.ToString(), l => l.Address = "changed", l => l.Address, l => Keyword(k));
-            RoundTrip(typeof(ProductAdapterRepository), new Adapter.Product { Name = k, Code = "P1", SalesPrice = 10 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(ExpenseAdapterRepository), new Adapter.Expense { Description = k, Amount = 3, ExpenseTime = now }, l => l.UID.ToString(), l => l.Description = "changed" + k, l => l.Description.Substring(0, 7), l => Keyword(k));
-            RoundTrip(typeof(StockBatchRepository), new Models.StockBatch { BatchCode = k, ProductID = Guid.NewGuid(), ProductName = "p", ProductCode = "P1", StockCode = "S1", BatchStartDate = now, BatchEndDate = now.AddDays(30) }, l => l.UID.ToString(), l => l.BatchAlertMessage = "changed", l => l.BatchAlertMessage, l => Keyword(k));
-            RoundTrip(typeof(StockRepository), new Models.Stock { ProductName = k, Quantity = 4 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(CODSaleRepository), new Models.CODSale { Cell = k, Amount = 9, SaleTime = now }, l => l.UID.ToString(), l => l.Address = "changed", l => l.Address, l => Keyword(k));
-            RoundTrip(typeof(OrderItemRepository), new Models.OrderItem { ItemName = k, Quantity = 2, Cost = 4 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
-            RoundTrip(typeof(StationTokenRepository), new Models.StationToken { StationID = Guid.NewGuid(), StationTitle = k, TokenDate = now }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(k));
+            RoundTrip(typeof(CompanyAdapterRepository), new Adapter.Company { LegalName = keyword }, l => l.UID.ToString(), l => l.Address = "changed", l => l.Address, l => Keyword(keyword));
+            RoundTrip(typeof(ProductAdapterRepository), new Adapter.Product { Name = keyword, Code = "P1", SalesPrice = 10 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(ExpenseAdapterRepository), new Adapter.Expense { Description = keyword, Amount = 3, ExpenseTime = now }, l => l.UID.ToString(), l => l.Description = "changed" + keyword, l => l.Description.Substring(0, 7), l => Keyword(keyword));
+            RoundTrip(typeof(StockBatchRepository), new Models.StockBatch { BatchCode = keyword, ProductID = Guid.NewGuid(), ProductName = "p", ProductCode = "P1", StockCode = "S1", BatchStartDate = now, BatchEndDate = now.AddDays(30) }, l => l.UID.ToString(), l => l.BatchAlertMessage = "changed", l => l.BatchAlertMessage, l => Keyword(keyword));
+            RoundTrip(typeof(StockRepository), new Models.Stock { ProductName = keyword, Quantity = 4 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(CODSaleRepository), new Models.CODSale { Cell = keyword, Amount = 9, SaleTime = now }, l => l.UID.ToString(), l => l.Address = "changed", l => l.Address, l => Keyword(keyword));
+            RoundTrip(typeof(OrderItemRepository), new Models.OrderItem { ItemName = keyword, Quantity = 2, Cost = 4 }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
+            RoundTrip(typeof(StationTokenRepository), new Models.StationToken { StationID = Guid.NewGuid(), StationTitle = keyword, TokenDate = now }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => Keyword(keyword));
         }
 
         /// <summary>
@@ -105,37 +105,37 @@ namespace POS.Tests
         [Fact]
         public void TransactionServicesCarryTheirChildRows()
         {
-            string k = "kw" + Guid.NewGuid().ToString("N");
+            string keyword = "kw" + Guid.NewGuid().ToString("N");
             var now = DateTime.UtcNow;
 
             var stock = RoundTrip(typeof(StockTransactionAdapterRepository), new Adapter.StockTransaction
             {
-                RefNumber = k, TransactionTime = now, TotalPurchase = 20,
+                RefNumber = keyword, TransactionTime = now, TotalPurchase = 20,
                 StockPurchaseds = new List<Adapter.StockPurchased> { new Adapter.StockPurchased { ProductName = "p1", Quantity = 2, UnitPrice = 10, Total = 20, StockTime = now } },
                 StockPayments = new List<Adapter.StockPayment> { new Adapter.StockPayment { Amount = 20, PaymentTime = now } }
-            }, l => l.UID.ToString(), l => l.Note = "changed", l => l.Note, l => Keyword(k));
+            }, l => l.UID.ToString(), l => l.Note = "changed", l => l.Note, l => Keyword(keyword));
             Assert.Equal("p1", stock.StockPurchaseds.Single().ProductName);
             Assert.Equal(20, stock.StockPayments.Single().Amount);
 
             var sale = RoundTrip(typeof(SalesTransactionAdapterRepository), new Adapter.SalesTransaction
             {
-                RefNumber = k, TransactionTime = now, TotalSales = 30,
+                RefNumber = keyword, TransactionTime = now, TotalSales = 30,
                 StockSolds = new List<Adapter.StockSold> { new Adapter.StockSold { ProductName = "s1", Quantity = 3, UnitPrice = 10, Total = 30, StockTime = now } },
                 SalesPayments = new List<Adapter.SalesPayment> { new Adapter.SalesPayment { Amount = 30, PaymentTime = now } }
-            }, l => l.UID.ToString(), l => l.Note = "changed", l => l.Note, l => Keyword(k));
+            }, l => l.UID.ToString(), l => l.Note = "changed", l => l.Note, l => Keyword(keyword));
             Assert.Equal("s1", sale.StockSolds.Single().ProductName);
             Assert.Equal(30, sale.SalesPayments.Single().Amount);
 
             var order = RoundTrip(typeof(OrderAdapterRepository), new Adapter.Order
             {
-                Title = k, OrderTime = now,
+                Title = keyword, OrderTime = now,
                 OrderItems = new List<Adapter.OrderItem> { new Adapter.OrderItem { ItemName = "o1", Quantity = 1, Cost = 5 } }
-            }, l => l.UID.ToString(), l => l.Remarks = "changed", l => l.Remarks, l => Keyword(k));
+            }, l => l.UID.ToString(), l => l.Remarks = "changed", l => l.Remarks, l => Keyword(keyword));
             Assert.Equal("o1", ((List<Adapter.OrderItem>)(object)order.OrderItems).Single().ItemName);
 
             var transaction = Guid.NewGuid();
-            RoundTrip(typeof(StockPurchasedAdapterRepository), new Adapter.StockPurchased { StockID = transaction, ProductName = k, Quantity = 1, UnitPrice = 2, Total = 2, StockTime = now }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => new SearchInput { key = transaction.ToString() });
-            RoundTrip(typeof(StockSoldAdapterRepository), new Adapter.StockSold { StockID = transaction, ProductName = k, Quantity = 1, UnitPrice = 2, Total = 2, StockTime = now }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => new SearchInput { key = transaction.ToString() });
+            RoundTrip(typeof(StockPurchasedAdapterRepository), new Adapter.StockPurchased { StockID = transaction, ProductName = keyword, Quantity = 1, UnitPrice = 2, Total = 2, StockTime = now }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => new SearchInput { key = transaction.ToString() });
+            RoundTrip(typeof(StockSoldAdapterRepository), new Adapter.StockSold { StockID = transaction, ProductName = keyword, Quantity = 1, UnitPrice = 2, Total = 2, StockTime = now }, l => l.UID.ToString(), l => l.Description = "changed", l => l.Description, l => new SearchInput { key = transaction.ToString() });
             RoundTrip(typeof(StockPaymentRepository), new Models.StockPayment { TransactionID = transaction, Amount = 1, PaymentTime = now }, l => l.UID.ToString(), l => l.Note = "changed", l => l.Note, l => new SearchInput { key = transaction.ToString() });
             RoundTrip(typeof(SalesPaymentRepository), new Models.SalesPayment { TransactionID = transaction, Amount = 1, PaymentTime = now }, l => l.UID.ToString(), l => l.Note = "changed", l => l.Note, l => new SearchInput { key = transaction.ToString() });
         }

@@ -25,22 +25,22 @@ namespace POS.Tests
         [Fact]
         public void ListFiltersSortsAndPages()
         {
-            string k = "rule" + Guid.NewGuid().ToString("N");
+            string keyword = "rule" + Guid.NewGuid().ToString("N");
             var repository = new ExpenseTypeRepository();
             var now = DateTime.UtcNow;
             foreach (var name in new[] { "a", "b", "c" })
             {
-                repository.Create(new Models.ExpenseType { Name = k + name, RegistrationTime = now });
+                repository.Create(new Models.ExpenseType { Name = keyword + name, RegistrationTime = now });
             }
 
-            var window = new SearchInput { keyword = k, starttime = now.AddDays(-1), endtime = now.AddDays(1) };
-            Assert.Equal(new[] { k + "a", k + "b", k + "c" }, repository.List(window).Select(l => l.Name));
+            var window = new SearchInput { keyword = keyword, starttime = now.AddDays(-1), endtime = now.AddDays(1) };
+            Assert.Equal(new[] { keyword + "a", keyword + "b", keyword + "c" }, repository.List(window).Select(l => l.Name));
             window.descend = true;
-            Assert.Equal(new[] { k + "c", k + "b", k + "a" }, new ExpenseTypeRepository().List(window).Select(l => l.Name));
+            Assert.Equal(new[] { keyword + "c", keyword + "b", keyword + "a" }, new ExpenseTypeRepository().List(window).Select(l => l.Name));
             window.size = 2;
             window.page = 2;
-            Assert.Equal(new[] { k + "a" }, new ExpenseTypeRepository().List(window).Select(l => l.Name));
-            Assert.Empty(new ExpenseTypeRepository().List(new SearchInput { keyword = k, starttime = now.AddDays(-3), endtime = now.AddDays(-2) }));
+            Assert.Equal(new[] { keyword + "a" }, new ExpenseTypeRepository().List(window).Select(l => l.Name));
+            Assert.Empty(new ExpenseTypeRepository().List(new SearchInput { keyword = keyword, starttime = now.AddDays(-3), endtime = now.AddDays(-2) }));
         }
 
         /// <summary>

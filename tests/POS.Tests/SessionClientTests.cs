@@ -31,10 +31,10 @@ namespace POS.Tests
             server.Start(typeof(IWCFSessionService<Category>), typeof(SessionCategoryRepository), port);
             try
             {
-                string k = "session" + Guid.NewGuid().ToString("N");
+                string keyword = "session" + Guid.NewGuid().ToString("N");
                 var client = TestServer.SessionClient<Category>(typeof(SessionCategoryRepository), port);
-                var created = client.Create(new Category { Name = k });
-                Assert.Equal(k, client.Read(created.UID.ToString()).Name);
+                var created = client.Create(new Category { Name = keyword });
+                Assert.Equal(keyword, client.Read(created.UID.ToString()).Name);
                 Assert.Equal(0, client.MethodSearchObject(new SearchInput { key = "nobody" }, "Authenticate"));
 
                 var messages = new List<string>();
@@ -43,7 +43,7 @@ namespace POS.Tests
                 MethodEventArgs listArgs = null;
                 client.OnMessage += m => { lock (messages) messages.Add(((ActionMessage)m).Message); };
                 client.OnContentObjectList += (list, args) => { listed = list; listArgs = args; done.Set(); };
-                client.ListAsync(new SearchInput { keyword = k });
+                client.ListAsync(new SearchInput { keyword = keyword });
                 Assert.True(done.WaitOne(30000));
                 Assert.Equal(MethodType.List, listArgs.MethodType);
                 Assert.False(listArgs.Exception);
@@ -64,12 +64,12 @@ namespace POS.Tests
                 client.MethodAsync("NoSuchTarget");
                 Assert.True(done.WaitOne(30000));
                 done.Reset();
-                client.MethodObjectAsync(k, "NoSuchTarget");
+                client.MethodObjectAsync(keyword, "NoSuchTarget");
                 Assert.True(done.WaitOne(30000));
                 Assert.Equal(new[] { MethodType.Method, MethodType.MethodObject }, failures.ToArray());
 
                 var asyncClient = new WCFSessionServiceClient<Category>(new ChannelFactory<IWCFSessionServiceAsync<Category>>(TestServer.Binding(), TestServer.Address(typeof(SessionCategoryRepository), port)));
-                var result = asyncClient.BeginList(new SearchInput { keyword = k }, null, null);
+                var result = asyncClient.BeginList(new SearchInput { keyword = keyword }, null, null);
                 Assert.Empty(asyncClient.EndList(result));
             }
             finally
