@@ -52,7 +52,7 @@ namespace POSConsole
         public System.Threading.Timer RegistrationTimer = null;
         static void Main(string[] args)
         {
-            Program m = new Program();
+            Program program = new Program();
 
             Console.Out.WriteLine("BRIGHTPATH SOFTWARE");
             Console.Out.WriteLine("CASHONE POS SERVER");
@@ -82,7 +82,7 @@ namespace POSConsole
                         }
                     }
                 }
-                m.Server.StartServices();
+                program.Server.StartServices();
                 Console.Out.WriteLine("STARTING INDIGO SERVICES - OK");
                 Console.Out.WriteLine("CASHONE POS SERVER IS UP");
             }
@@ -104,11 +104,11 @@ namespace POSConsole
                 {
                     if (cmnd.Equals("help",StringComparison.OrdinalIgnoreCase))
                     {
-                        m.PrintHelp();
+                        program.PrintHelp();
                     }
                     else if (cmnd.Equals("about", StringComparison.OrdinalIgnoreCase))
                     {
-                        m.PrintAbout();
+                        program.PrintAbout();
                     }
                     else if (cmnd.Equals("list", StringComparison.OrdinalIgnoreCase))
                     {
@@ -117,21 +117,21 @@ namespace POSConsole
                         {
                             // Every repository command does nothing, silently, while the
                             // repository is null.
-                            if (m.Server.AuthorizedClientServiceRepository != null)
+                            if (program.Server.AuthorizedClientServiceRepository != null)
                             {
                                 // An empty keyword with no options returns every client regardless
                                 // of state.
-                                var authorizedClients = m.Server.AuthorizedClientServiceRepository.List(new SearchInput
+                                var authorizedClients = program.Server.AuthorizedClientServiceRepository.List(new SearchInput
                                 {
                                     keyword = ""
                                 });
 
-                                m.PrintList(authorizedClients, "ALL");
+                                program.PrintList(authorizedClients, "ALL");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -140,20 +140,20 @@ namespace POSConsole
                         //AUTHORIZED RECORDS
                         try
                         {
-                            if (m.Server.AuthorizedClientServiceRepository != null)
+                            if (program.Server.AuthorizedClientServiceRepository != null)
                             {
-                                var authorizedClients = m.Server.AuthorizedClientServiceRepository.List(new SearchInput
+                                var authorizedClients = program.Server.AuthorizedClientServiceRepository.List(new SearchInput
                                 {
                                     keyword = "",
                                     options= new List<SearchField>() { new SearchField() { field = "authorized", value = "true" }}
                                 });
 
-                                m.PrintList(authorizedClients, "AUTHORIZED");
+                                program.PrintList(authorizedClients, "AUTHORIZED");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -162,20 +162,20 @@ namespace POSConsole
                         //UN-AUTHORIZED RECORDS
                         try
                         {
-                            if (m.Server.AuthorizedClientServiceRepository != null)
+                            if (program.Server.AuthorizedClientServiceRepository != null)
                             {
-                                var authorizedClients = m.Server.AuthorizedClientServiceRepository.List(new SearchInput
+                                var authorizedClients = program.Server.AuthorizedClientServiceRepository.List(new SearchInput
                                 {
                                     keyword = "",
                                     options = new List<SearchField>() { new SearchField() { field = "authorized", value = "false" } }
                                 });
 
-                                m.PrintList(authorizedClients, "UNAUTHORIZED");
+                                program.PrintList(authorizedClients, "UNAUTHORIZED");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -186,7 +186,7 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 2)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // int.Parse throws on text that is not a number; the outer
                                     // catch reports it.
@@ -208,33 +208,33 @@ namespace POSConsole
                                         // The due time and the period are both the window length.
                                         // The callback disposes the timer on its first run, so in
                                         // practice it fires only once.
-                                        if (m.RegistrationTimer == null)
+                                        if (program.RegistrationTimer == null)
                                         {
                                             //Set Client Authorization Duration
-                                            m.Server.ClientAuthorizationTime = DateTime.UtcNow;
-                                            m.Server.ClientTimeoutMinutes = minutes;
+                                            program.Server.ClientAuthorizationTime = DateTime.UtcNow;
+                                            program.Server.ClientTimeoutMinutes = minutes;
                                             //Initialize and start the timer
-                                            lock (m)
+                                            lock (program)
                                             {
-                                                m.RegistrationTimer = new Timer(m.RegistrationTimer_Callback, null,
-                                                new TimeSpan(0, m.Server.ClientTimeoutMinutes, 0),
-                                                new TimeSpan(0, m.Server.ClientTimeoutMinutes, 0));
+                                                program.RegistrationTimer = new Timer(program.RegistrationTimer_Callback, null,
+                                                new TimeSpan(0, program.Server.ClientTimeoutMinutes, 0),
+                                                new TimeSpan(0, program.Server.ClientTimeoutMinutes, 0));
                                             }
                                             Console.WriteLine("");
                                             Console.WriteLine("------------------------------");
                                             Console.WriteLine("CLIENTS REGISTRATION OPENED:");
                                             Console.WriteLine("------------------------------");
-                                            Console.WriteLine(string.Format("TIME: {0}, VALIDITY: {1} MINUTES", m.Server.ClientAuthorizationTime.ToString("yyyy-MM-dd HH:mm:ss"), m.Server.ClientTimeoutMinutes));
+                                            Console.WriteLine(string.Format("TIME: {0}, VALIDITY: {1} MINUTES", program.Server.ClientAuthorizationTime.ToString("yyyy-MM-dd HH:mm:ss"), program.Server.ClientTimeoutMinutes));
                                             Console.WriteLine("Wait...");
                                         }
                                         else
                                         {
-                                            m.PrintException(new Exception("Registration is already opened, please wait..."));
+                                            program.PrintException(new Exception("Registration is already opened, please wait..."));
                                         }
                                     }
                                     else
                                     {
-                                        m.PrintException(new Exception("Incorrect registration time limit."));
+                                        program.PrintException(new Exception("Incorrect registration time limit."));
                                     }
                                 }
 
@@ -242,12 +242,12 @@ namespace POSConsole
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: OPENR MINUTES");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: OPENR MINUTES");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -258,23 +258,23 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 2)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // The id is passed through as text here. The other commands
                                     // parse it with Int64.Parse first.
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.Read(parameters[1]);
-                                    m.PrintAction(authorizedClient, "INFORMATION");
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.Read(parameters[1]);
+                                    program.PrintAction(authorizedClient, "INFORMATION");
                                 }
 
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: INFO ID");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: INFO ID");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -285,24 +285,24 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 2)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // AuthorizeClient gets false as its second argument and
                                     // UnAuthorizeClient gets true. These flags are passed as they
                                     // stand.
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.AuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(parameters[1]) }, false);
-                                    m.PrintAction(authorizedClient, "AUTHORIZED");
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.AuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(parameters[1]) }, false);
+                                    program.PrintAction(authorizedClient, "AUTHORIZED");
                                 }
 
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: AUTHORIZE ID");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: AUTHORIZE ID");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -313,21 +313,21 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 2)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.UnAuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(parameters[1]) }, true);
-                                    m.PrintAction(authorizedClient, "UNAUTHORIZED");
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.UnAuthorizeClient(new AuthorizedClient() { ClientID = Int64.Parse(parameters[1]) }, true);
+                                    program.PrintAction(authorizedClient, "UNAUTHORIZED");
                                 }
 
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: UNAUTHORIZE ID");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: UNAUTHORIZE ID");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -338,21 +338,21 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 2)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.RemoveClient(Int64.Parse(parameters[1]));
-                                    m.PrintAction(authorizedClient, "REMOVED");
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.RemoveClient(Int64.Parse(parameters[1]));
+                                    program.PrintAction(authorizedClient, "REMOVED");
                                 }
 
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: REMOVE ID");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: REMOVE ID");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -364,11 +364,11 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 3)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // Split(' ') means the password itself cannot contain spaces.
                                     // A null result is reported as a failure instead of throwing.
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetPassword(Int64.Parse(parameters[1]),parameters[2]);
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.SetPassword(Int64.Parse(parameters[1]),parameters[2]);
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "PASSWORD"));
@@ -386,12 +386,12 @@ namespace POSConsole
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: PASSWORD ID PASSWORD_STRING");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: PASSWORD ID PASSWORD_STRING");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -403,9 +403,9 @@ namespace POSConsole
                             var parameters = cmnd.Split(' ');
                             if (parameters.Length == 2)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.ClearPassword(Int64.Parse(parameters[1]));
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.ClearPassword(Int64.Parse(parameters[1]));
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "NOPASSWORD"));
@@ -423,12 +423,12 @@ namespace POSConsole
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: NOPASSWORD ID");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: NOPASSWORD ID");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -482,13 +482,13 @@ namespace POSConsole
                                 }
                                 if(hasException)
                                 {
-                                    m.PrintException(new Exception("Invalid parameters or role is not configured."), "FORMAT: FEATUREROLE ID ROLE_NAME");
+                                    program.PrintException(new Exception("Invalid parameters or role is not configured."), "FORMAT: FEATUREROLE ID ROLE_NAME");
                                 }
                                 else
                                 {
-                                    if (m.Server.AuthorizedClientServiceRepository != null)
+                                    if (program.Server.AuthorizedClientServiceRepository != null)
                                     {
-                                        var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]), feature);
+                                        var authorizedClient = program.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]), feature);
                                         Console.WriteLine("");
                                         Console.WriteLine("------------------------------");
                                         Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "FEATUREROLE"));
@@ -509,12 +509,12 @@ namespace POSConsole
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: FEATUREROLE ID ROLE_NAME");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: FEATUREROLE ID ROLE_NAME");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -527,9 +527,9 @@ namespace POSConsole
                             if (parameters.Length == 2)
                             {
                                 //Clear the features settings
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]),null);
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]),null);
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "FEATURE"));
@@ -548,12 +548,12 @@ namespace POSConsole
                             }
                             else if (parameters.Length == 3)
                             {
-                                if (m.Server.AuthorizedClientServiceRepository != null)
+                                if (program.Server.AuthorizedClientServiceRepository != null)
                                 {
                                     // Spaces cannot appear in the argument because the command is
                                     // split on spaces, so underscores stand for spaces. For
                                     // example, "Sale_Mode" is stored as "Sale Mode".
-                                    var authorizedClient = m.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]), parameters[2].Replace("_"," "));
+                                    var authorizedClient = program.Server.AuthorizedClientServiceRepository.SetFeatures(Int64.Parse(parameters[1]), parameters[2].Replace("_"," "));
                                     Console.WriteLine("");
                                     Console.WriteLine("------------------------------");
                                     Console.WriteLine(string.Format("CASHONE CLIENT ({0})", "FEATURE"));
@@ -571,12 +571,12 @@ namespace POSConsole
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: FEATURE ID FEATURE_STRING");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: FEATURE ID FEATURE_STRING");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -595,15 +595,15 @@ namespace POSConsole
                                 {
                                     // A null version and a null database are passed on to
                                     // ExecuteScript, whose handling decides what runs.
-                                    result = m.UpdateDatabaseScript(null, null);
+                                    result = program.UpdateDatabaseScript(null, null);
                                 }
                                 else if (parameters.Length == 2)
                                 {
-                                    result = m.UpdateDatabaseScript(parameters[1], null);
+                                    result = program.UpdateDatabaseScript(parameters[1], null);
                                 }
                                 else if (parameters.Length == 3)
                                 {
-                                    result = m.UpdateDatabaseScript(parameters[1], parameters[2]);
+                                    result = program.UpdateDatabaseScript(parameters[1], parameters[2]);
                                 }
                                 Console.WriteLine("");
                                 Console.WriteLine("------------------------------");
@@ -622,12 +622,12 @@ namespace POSConsole
                             }
                             else
                             {
-                                m.PrintException(new Exception("Invalid parameters."), "FORMAT: UPDATE-DATABASE VERSIONCODE [DatabaseName]");
+                                program.PrintException(new Exception("Invalid parameters."), "FORMAT: UPDATE-DATABASE VERSIONCODE [DatabaseName]");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -636,24 +636,24 @@ namespace POSConsole
                         try
                         {
                             //BlockAll
-                            if (m.Server.AuthorizedClientServiceRepository != null)
+                            if (program.Server.AuthorizedClientServiceRepository != null)
                             {
                                 // The result is not checked. The full list printed afterwards
                                 // shows the outcome.
-                                var result = m.Server.AuthorizedClientServiceRepository.BlockAll();
+                                var result = program.Server.AuthorizedClientServiceRepository.BlockAll();
 
                                 //Pick the List
-                                var authorizedClients = m.Server.AuthorizedClientServiceRepository.List(new SearchInput
+                                var authorizedClients = program.Server.AuthorizedClientServiceRepository.List(new SearchInput
                                 {
                                     keyword = ""
                                 });
 
-                                m.PrintList(authorizedClients, "ALL");
+                                program.PrintList(authorizedClients, "ALL");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -662,22 +662,22 @@ namespace POSConsole
                         try
                         {
                             //UnBlockAll
-                            if (m.Server.AuthorizedClientServiceRepository != null)
+                            if (program.Server.AuthorizedClientServiceRepository != null)
                             {
-                                var result = m.Server.AuthorizedClientServiceRepository.UnBlockAll();
+                                var result = program.Server.AuthorizedClientServiceRepository.UnBlockAll();
 
                                 //Pick the List
-                                var authorizedClients = m.Server.AuthorizedClientServiceRepository.List(new SearchInput
+                                var authorizedClients = program.Server.AuthorizedClientServiceRepository.List(new SearchInput
                                 {
                                     keyword = ""
                                 });
 
-                                m.PrintList(authorizedClients, "ALL");
+                                program.PrintList(authorizedClients, "ALL");
                             }
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
 
                     }
@@ -698,7 +698,7 @@ namespace POSConsole
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
                         try
                         {
@@ -722,7 +722,7 @@ namespace POSConsole
                         }
                         catch (Exception ex)
                         {
-                            m.PrintException(ex);
+                            program.PrintException(ex);
                         }
                     }
                     else
@@ -732,7 +732,7 @@ namespace POSConsole
                         if (!string.IsNullOrEmpty(cmnd))
                         {
                             Console.WriteLine("Invalid program command.");
-                            m.PrintHelp();
+                            program.PrintHelp();
                         }
                     }
                     Console.Out.Write("\nCASHONE>");
@@ -751,7 +751,7 @@ namespace POSConsole
             {
                 Console.Out.WriteLine("STOPPING INDIGO SERVICES");
                 // Runs whether the loop ended by "shutdown" or by an exception.
-                m.Server.StopServices();
+                program.Server.StopServices();
                 Console.Out.WriteLine("STOPPING INDIGO SERVICES - OK");
             }
             catch (Exception ex)

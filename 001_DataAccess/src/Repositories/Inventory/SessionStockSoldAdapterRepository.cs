@@ -46,9 +46,9 @@ namespace DataAccess.Repositories.Inventory {
 									   
 							if (authClient != null) {
 								if ((authClient.Override ?? false) && string.Equals(authClient.Password, searchInput.keyword)) {
-								  POSEntities pos_entity = new POSEntities();
-								  pos_entity.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, authClient.Password);
-								  m_EntityRepository = new StockSoldRepository(pos_entity, "", false);
+								  POSEntities dbContext = new POSEntities();
+								  dbContext.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, authClient.Password);
+								  m_EntityRepository = new StockSoldRepository(dbContext, "", false);
 								  ((StockSoldRepository)m_EntityRepository).SetAuthenticationStatus(true);
 								  
 								 return 1;

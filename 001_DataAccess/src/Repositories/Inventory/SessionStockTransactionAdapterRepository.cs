@@ -46,9 +46,9 @@ namespace DataAccess.Repositories.Inventory {
 									   
 							if (authClient != null) {
 								if ((authClient.Override ?? false) && string.Equals(authClient.Password, searchInput.keyword)) {
-								  POSEntities pos_entity = new POSEntities();
-								  pos_entity.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, authClient.Password);
-								  m_EntityRepository = new StockTransactionRepository(pos_entity, "read:StockPurchaseds,StockPayments", false);
+								  POSEntities dbContext = new POSEntities();
+								  dbContext.Database.Connection.ConnectionString = string.Format(System.Configuration.ConfigurationManager.ConnectionStrings["DataSecurity"].ConnectionString, searchInput.key, authClient.Password);
+								  m_EntityRepository = new StockTransactionRepository(dbContext, "read:StockPurchaseds,StockPayments", false);
 								  ((StockTransactionRepository)m_EntityRepository).SetAuthenticationStatus(true);
 								  
 								 return 1;
